@@ -175,7 +175,7 @@ public partial class Minigame1 : Minigame
 		}
 		// Coins are credited only after every coin has been animated.
 		earnedCoins += qtyCoins;
-		SaveManager.Instance.Coins += qtyCoins;
+		SaveManager.Instance.Money += qtyCoins;
 
 	}
 

@@ -29,28 +29,136 @@ public class Player : MonoBehaviour
     private Vector3 scaleCollisionHorizontal = new Vector3(0.5f, 1.2f, 1.0f);
     private Vector3 scaleCollisionVertical = new Vector3(1.2f, 0.5f, 1.0f);
 
-    private void MoveAfterCollision(string dir)
+    /// <summary>
+    /// Values of type.
+    /// </summary>
+    public static class Type
     {
-        GameManager.Instance.TryMove(this, dir);
+        public const int Normal = 0;
+        public const int ReceivedControllerInverted = 1;
+    }
+
+    public void Initialize(int type, int indexVertical, int indexHorizontal, int id)
+    {
+        this.type = type;
+        this.indexVertical = indexVertical;
+        this.indexHorizontal = indexHorizontal;
+        this.id = id;
+        moving = false;
+        tryingMove = false;
+        nextMove = string.Empty;
+        movingDirection = string.Empty;
+        qtyMoves = 0;
+        SetPlayerAnchor(UIWidget.Pivot.Center);
+        playerSkin.anchorTransform.localScale = Vector3.one;
     }
 
     /// <summary>
-    /// Jumps straight to the target portal, then continues in the stored direction.
+    /// Stops the character of a stage that is being replaced, so no tween of it calls back into
+    /// the new stage.
+    /// </summary>
+    public void KillPlayer()
+    {
+        DOTween.Kill(this);
+        moving = false;
+        tryingMove = false;
+    }
+
+    /// <summary>
+    /// Slides one cell; the step ends in EndStep.
+    /// </summary>
+    public void MoveHorizontal(float posX, UIWidget.Pivot pivot, PortalMove portalMove, DirectionalArrowMove directionalArrowMove, MagnetMove magnetMove, string dir)
+    {
+        float time = Mathf.Abs(posX - cachedTransform.localPosition.x) / GameManager.playerMoveSpeed;
+        cachedTransform.DOLocalMoveX(posX, time).SetEase(Ease.Linear).SetId(this).OnComplete(() => EndStep(portalMove, directionalArrowMove, magnetMove, dir));
+    }
+
+    public void MoveVertical(float posY, UIWidget.Pivot pivot, PortalMove portalMove, DirectionalArrowMove directionalArrowMove, MagnetMove magnetMove, string dir)
+    {
+        float time = Mathf.Abs(posY - cachedTransform.localPosition.y) / GameManager.playerMoveSpeed;
+        cachedTransform.DOLocalMoveY(posY, time).SetEase(Ease.Linear).SetId(this).OnComplete(() => EndStep(portalMove, directionalArrowMove, magnetMove, dir));
+    }
+
+    /// <summary>
+    /// After a teleport the slide goes on from the other portal. After an arrow or a magnet,
+    /// GameManager.WillMove has put the new direction in nextMove, empty when that way is blocked,
+    /// which ends the slide. Otherwise the slide goes on to the next cell.
+    /// </summary>
+    private void EndStep(PortalMove portalMove, DirectionalArrowMove directionalArrowMove, MagnetMove magnetMove, string dir)
+    {
+        if (portalMove.hasPortal)
+        {
+            PortalAnimation(portalMove);
+        }
+        else if (magnetMove.hasMagnet || directionalArrowMove.hasDirectionalArrow)
+        {
+            if (nextMove == string.Empty)
+            {
+                EndMove();
+            }
+            else if (magnetMove.hasMagnet)
+            {
+                MagnetMove(nextMove);
+            }
+            else
+            {
+                DirectionalMove(nextMove);
+            }
+        }
+        else
+        {
+            NextMove(dir);
+        }
+    }
+
+    /// <summary>
+    /// Squashes the skin against the side it hit, then ends the slide, or, when a magnet beside it
+    /// pulls (dir), moves toward the magnet.
+    /// </summary>
+    public void CollisionAnimation(UIWidget.Pivot pivot, string dir = "")
+    {
+        SetPlayerAnchor(pivot);
+        Vector3 scale = (pivot == UIWidget.Pivot.Left || pivot == UIWidget.Pivot.Right) ? scaleCollisionHorizontal : scaleCollisionVertical;
+        playerSkin.anchorTransform.DOScale(scale, GameManager.animationTime / 2).SetId(this).OnComplete(() =>
+            playerSkin.anchorTransform.DOScale(Vector3.one, GameManager.animationTime / 2).SetId(this).OnComplete(() => EndCollision(dir)));
+    }
+
+    private void EndCollision(string dir)
+    {
+        SetPlayerAnchor(UIWidget.Pivot.Center);
+        if (dir == string.Empty)
+        {
+            EndMove();
+        }
+        else
+        {
+            MoveAfterCollision(dir);
+        }
+    }
+
+    private void MoveAfterCollision(string dir)
+    {
+        GameManager.Instance.TryMove(this, dir, false);
+    }
+
+    /// <summary>
+    /// Jumps straight to the target portal, then continues in the stored direction, which is
+    /// already the direction on the board, so it is not inverted again.
     /// </summary>
     private void PortalAnimation(PortalMove portalMove)
     {
         cachedTransform.localPosition = portalMove.targetPortal.cachedTransform.localPosition;
-        GameManager.Instance.TryMove(this, portalMove.moveDirection);
+        GameManager.Instance.TryMove(this, portalMove.moveDirection, false);
     }
 
     private void DirectionalMove(string dir)
     {
-        GameManager.Instance.TryMove(this, dir);
+        GameManager.Instance.TryMove(this, dir, false);
     }
 
     private void MagnetMove(string dir)
     {
-        GameManager.Instance.TryMove(this, dir);
+        GameManager.Instance.TryMove(this, dir, false);
     }
 
     /// <summary>

@@ -190,7 +190,7 @@ public partial class ScreenChapterSelect : MonoBehaviour, IScreen
 	{
 		if (AdsManager.Instance.HasRewardedVideo())
 		{
-			AdsManager.Instance.rewardType = Rewards.RewardType.Money;
+			AdsManager.Instance.rewardType = Rewards.RewardType.Reward;
 			AdsManager.Instance.ShowRewardedVideo();
 		}
 		else

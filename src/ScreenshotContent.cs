@@ -43,7 +43,7 @@ public class ScreenshotContent : MonoBehaviour
         {
             // Original stages show "chapter-stage", both counted from one, e.g. chapter index 2
             // and stage 4 give "3-5".
-            if ( GameManager.Instance.currentStageType == GameManager.StageType.Original )
+            if ( GameManager.Instance.currentStageType == GameManager.StageType.Normal )
             {
                 //show label with stage number
                 labelStage.text = ( ScreenManager.Instance.screenChapterSelect.currentButton.chapterIndex + 1 ).ToString () + "-" + ( ScreenManager.Instance.screenStageSelect.currentStage + 1 );

@@ -28,7 +28,7 @@ public partial class StageManager : MonoBehaviour
     public Color floorColor;
     public float particleStartSpeed, particleStartSize;
 
-    public enum Themes {Night, Halloween, Christmas};
+    public enum Themes {Night, Halloween, Christmas, Normal};
     public Themes currentTheme;
     int startPositionY;
     public int spriteSizeWithSpace;

@@ -1,0 +1,14 @@
+public partial class PopupDalrimex
+{
+    void ShowPopup()
+    {
+        ScreenManager.Instance.ShowUpon(this);
+        PopupAnimation.Open(spriteBackgroundMask, popup, EndShow);
+    }
+
+    public void Hide()
+    {
+        startOpen = false;
+        PopupAnimation.Close(spriteBackgroundMask, popup, EndHide);
+    }
+}
