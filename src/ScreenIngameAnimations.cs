@@ -26,6 +26,7 @@ public partial class ScreenIngame
         popupAskSolutionObjects.gameObject.SetActive(false);
         popupBuySolution.gameObject.SetActive(false);
         popupNeedHelp.SetLocalPositionY(-86);
+        popupNeedHelp.gameObject.SetActive(false);
         colliderHelpButton.enabled = false;
         likesDislikes.SetLocalPositionY(152);
         if (!GameManager.Instance.solutionActive)
@@ -77,13 +78,14 @@ public partial class ScreenIngame
     public void AskForHelp()
     {
         colliderHelpButton.enabled = true;
+        popupNeedHelp.gameObject.SetActive(true);
         popupNeedHelp.DOLocalMoveY(0f, 0.3f).SetEase(Ease.OutBack);
     }
 
     public void ButtonNeedHelp()
     {
         colliderHelpButton.enabled = false;
-        popupNeedHelp.DOLocalMoveY(-86f, 0.2f);
+        popupNeedHelp.DOLocalMoveY(-86f, 0.2f).OnComplete(() => popupNeedHelp.gameObject.SetActive(false));
         ButtonSolution();
     }
 

@@ -14,7 +14,7 @@ public class ELANNotification
 
     public void send()
     {
-        Engine.output.WriteLine("Notification " + ID + " scheduled for " + fireDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + ": " + title + " - " + message);
+        Engine.output.WriteLine("Notification " + ID + " scheduled for " + fireDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + ": " + message);
     }
 
     public void cancel() { Engine.output.WriteLine("Notification " + ID + " cancelled"); }
