@@ -19,15 +19,19 @@ public partial class ScreenIngame
 
     /// <summary>
     /// Closes whatever a previous stage left open. A running solution keeps its arrow, because a
-    /// restart rewinds it (ResetSolution) before the stage reloads.
+    /// restart rewinds it (ResetSolution) before the stage reloads, and the sixth restart keeps the
+    /// help offer that its load has just opened (StageManager.LoadStage).
     /// </summary>
     public void ResetScreen()
     {
         popupAskSolutionObjects.gameObject.SetActive(false);
         popupBuySolution.gameObject.SetActive(false);
-        popupNeedHelp.SetLocalPositionY(-86);
-        popupNeedHelp.gameObject.SetActive(false);
-        colliderHelpButton.enabled = false;
+        if (StageManager.Instance.qtyRestart != 6)
+        {
+            popupNeedHelp.SetLocalPositionY(-86);
+            popupNeedHelp.gameObject.SetActive(false);
+            colliderHelpButton.enabled = false;
+        }
         likesDislikes.SetLocalPositionY(152);
         if (!GameManager.Instance.solutionActive)
         {

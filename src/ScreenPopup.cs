@@ -61,10 +61,19 @@ public class ScreenPopup : MonoBehaviour, IScreen
         }
     }
 
+    /// <summary>
+    /// Skins are unlocked while a screen is being shown (about, level complete...), so the popup
+    /// comes on top of it a moment later.
+    /// </summary>
     public void ShowPopupSkinNotification(int skin)
     {
-        showingSkin = true;
         labelSkinName.text = Localization.Get("SkinName" + skin);
+        Invoke("ShowSkinNotification", 0.5f);
+    }
+
+    void ShowSkinNotification()
+    {
+        showingSkin = true;
         ScreenManager.Instance.ShowUpon(this);
     }
 

@@ -70,7 +70,7 @@ public static class Unibiller
 
     public static void initiatePurchase(PurchasableItem item)
     {
-        Engine.output.WriteLine("Store: purchase of " + item.Id + " declined (unpaid)");
+        Engine.output.WriteLine("Store: purchase of " + item.Id.Substring(item.Id.LastIndexOf('.') + 1) + " declined (unpaid)");
         if (onPurchaseFailed != null)
             onPurchaseFailed(new PurchaseFailedEvent { PurchasedItem = item, Reason = PurchaseFailureReason.PAYMENT_DECLINED, Message = "unpaid" });
     }
