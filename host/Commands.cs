@@ -219,7 +219,8 @@ public static class Commands
     /// </summary>
     static Transform Top()
     {
-        return ((MonoBehaviour)ScreenManager.Instance.currentScreen).transform;
+        MonoBehaviour screen = (MonoBehaviour)ScreenManager.Instance.currentScreen;
+        return screen == null ? new GameObject("No Screen").transform : screen.transform;
     }
 
     static IEnumerable<Transform> Descendants(Transform t)
@@ -254,6 +255,10 @@ public static class Commands
         if (EventManager.Instance.currentMinigame != null && EventManager.Instance.currentMinigame.gameObject.activeInHierarchy)
         {
             shown.Add(EventManager.Instance.currentMinigame.transform);
+            foreach (Transform piece in EventManager.Instance.currentMinigame.GetComponentsInChildren<Transform>().Where(t => t.name == "Player" || t.name.StartsWith("Enemy")))
+            {
+                text.AppendLine("  " + piece.name + " at " + piece.localPosition.x + "," + piece.localPosition.y);
+            }
         }
         if (screens.gameScreenGameObj.activeInHierarchy)
         {
@@ -275,6 +280,15 @@ public static class Commands
         {
             Board(text, GameManager.Instance.currentStage);
         }
+        ScreenIngame ingame = screens.screenIngame;
+        if (ingame.arrow.gameObject.activeInHierarchy)
+        {
+            text.AppendLine("hint: " + new[] { "right", "up", "left", "down" }[(int)(ingame.arrow.localEulerAngles.z / 90) % 4]);
+        }
+        if (ingame.wrong.gameObject.activeInHierarchy)
+        {
+            text.AppendLine("hint: wrong move");
+        }
         if (WorkshopManager.Instance.stageParent.gameObject.activeInHierarchy)
         {
             Editor(text, screens.screenWorkshop);
@@ -295,7 +309,7 @@ public static class Commands
         {
             if (entry.Value.buttons.Contains(button))
             {
-                return entry.Value.buttons.Count == 1 ? entry.Key : entry.Key + " " + (button.name == entry.Value.method ? button.transform.parent.name : button.name);
+                return entry.Value.buttons.Count == 1 ? entry.Key : entry.Key + " " + (button.name == entry.Value.method || entry.Value.buttons.Count(b => b.name == button.name) > 1 ? button.transform.parent.name : button.name);
             }
         }
         KeyValuePair<string, Scene.Handler> row = Scene.handlers.FirstOrDefault(h => h.Value.method == button.name);
@@ -303,12 +317,14 @@ public static class Commands
         {
             return row.Key + " " + button.transform.parent.name;
         }
-        return button.GetComponent<ButtonStage>() != null ? "ScreenStageSelect.ButtonStage " + button.name : null;
+        ButtonStage stage = button.GetComponent<ButtonStage>();
+        return stage == null ? null : "ScreenStageSelect.ButtonStage " + button.name + (stage.spriteStar.enabled ? " (star)" : "");
     }
 
     static void Board(StringBuilder text, Stage stage)
     {
-        text.AppendLine("board " + stage.width + "x" + stage.height + ", stepped " + GameManager.Instance.qtyEmptyFloorStepped + " of " + stage.qtyEmptyFloor + ":");
+        string theme = StageManager.Instance.otherThemeActive ? StageManager.Instance.currentTheme.ToString() : "normal";
+        text.AppendLine("board " + stage.width + "x" + stage.height + ", " + theme + " theme, stepped " + GameManager.Instance.qtyEmptyFloorStepped + " of " + stage.qtyEmptyFloor + ":");
         for (int i = 0; i < stage.height; i++)
         {
             StringBuilder row = new StringBuilder("  ");
