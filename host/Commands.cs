@@ -111,7 +111,7 @@ public static class Commands
     /// </summary>
     static string Center(string objectName)
     {
-        GameObject target = Find(objectName);
+        GameObject target = Find(objectName, true);
         UICenterOnChild centre = target == null || target.transform.parent == null ? null : target.transform.parent.GetComponent<UICenterOnChild>();
         if (centre == null)
         {
@@ -190,10 +190,10 @@ public static class Commands
     }
 
     /// <summary>
-    /// The object on screen with that name (or path "a/b"); "row,column" is a cell of the workshop's
-    /// board, the newest button on it being the one on top.
+    /// The object on screen with that name (or path "a/b"), or hidden in a shown carousel; "row,column"
+    /// is a cell of the workshop's board, the newest button on it being the one on top.
     /// </summary>
-    static GameObject Find(string name)
+    static GameObject Find(string name, bool hidden = false)
     {
         string[] cell = name.Split(',');
         int row, column;
@@ -205,7 +205,7 @@ public static class Commands
         string[] path = name.Split(new[] { '/' }, 2);
         foreach (GameObject root in Engine.Roots.Where(r => r.activeInHierarchy))
         {
-            Transform found = Descendants(root.transform).FirstOrDefault(t => t.name == path[0] && t.gameObject.activeInHierarchy);
+            Transform found = Descendants(root.transform).FirstOrDefault(t => t.name == path[0] && (t.gameObject.activeInHierarchy || hidden && t.parent.gameObject.activeInHierarchy));
             if (found != null)
             {
                 return path.Length == 1 ? found.gameObject : found.Find(path[1]) == null ? null : found.Find(path[1]).gameObject;

@@ -34,7 +34,7 @@ public static class Scene
         "Classic", "Sky", "Grass", "Sun", "Cherry", "Grape", "Mint", "Sand", "Stone", "Night",
         "Lemon", "Peach", "Ocean", "Forest", "Rose", "Snow", "Coal", "Cocoa", "Lime", "Berry",
         "Coral", "Steel", "Gold", "Silver", "Ruby", "Jade", "Amber", "Pearl", "Ink", "Cloud",
-        "Candy", "Star", "Thumb", "Dice", "Builder", "Crown", "Hero", "Scholar", "Pumpkin", "Ghost",
+        "Candy", "Star", "Thumb", "Dice", "Shopper", "Builder", "Crown", "Scholar", "Pumpkin", "Ghost",
         "Bat", "Witch", "Elf", "Reindeer", "Snowman", "Gift", "Bunny", "Jester", "Chick", "Rocket",
         "Spring", "Sword"
     };
