@@ -61,6 +61,11 @@ public static class Commands
         {
             return "no button calls " + handlerName + "\n";
         }
+        Transform top = Top();
+        if (top == null)
+        {
+            return "no screen is open yet\n";
+        }
         UIButton button;
         if (objectName != null)
         {
@@ -73,7 +78,7 @@ public static class Commands
         }
         else
         {
-            button = handler.buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy && Descendants(Top()).Contains(b.transform)) ?? handler.buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy);
+            button = handler.buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy && Descendants(top).Contains(b.transform)) ?? handler.buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy);
         }
         if (button == null)
         {
@@ -83,7 +88,7 @@ public static class Commands
         {
             return handlerName + " is disabled\n";
         }
-        if (!Descendants(Top()).Contains(button.transform))
+        if (!Descendants(top).Contains(button.transform))
         {
             return handlerName + " is covered by " + ScreenManager.Instance.currentScreen.GetType().Name + "\n";
         }
@@ -220,7 +225,7 @@ public static class Commands
     static Transform Top()
     {
         MonoBehaviour screen = (MonoBehaviour)ScreenManager.Instance.currentScreen;
-        return screen == null ? new GameObject("No Screen").transform : screen.transform;
+        return screen == null ? null : screen.transform;
     }
 
     static IEnumerable<Transform> Descendants(Transform t)
@@ -274,7 +279,8 @@ public static class Commands
                 }
             }
         }
-        List<string> buttons = Top().GetComponentsInChildren<UIButton>().Where(b => b.isEnabled).Select(ButtonName).Where(b => b != null).Distinct().ToList();
+        Transform top = Top();
+        List<string> buttons = top == null ? new List<string>() : top.GetComponentsInChildren<UIButton>().Where(b => b.isEnabled).Select(ButtonName).Where(b => b != null).Distinct().ToList();
         text.AppendLine("buttons: " + string.Join(", ", buttons));
         if (screens.gameScreenGameObj.activeInHierarchy && GameManager.Instance.currentStage.stageFloorsInfo != null)
         {

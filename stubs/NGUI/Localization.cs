@@ -7,13 +7,13 @@ public static class Localization
 {
     static List<string> languages;
     static Dictionary<string, List<string>> texts;
-    static int column;
+    static string current = "English";
 
-    // Switches to the named column of the header; an unknown language keeps the current one.
+    // Switches to the named column of the header; a language the file lacks has no texts.
     public static string language
     {
-        get { Load(); return languages.Count > column ? languages[column] : null; }
-        set { Load(); int i = languages.IndexOf(value); if (i >= 0) column = i; }
+        get { return current; }
+        set { current = value; }
     }
 
     // The current language's text, or the key itself when it has none.
@@ -21,11 +21,12 @@ public static class Localization
     {
         Load();
         List<string> row;
-        if (key != null && texts.TryGetValue(key, out row) && column < row.Count && row[column] != "") return row[column];
+        int column = languages.IndexOf(current);
+        if (key != null && column >= 0 && texts.TryGetValue(key, out row) && column < row.Count && row[column] != "") return row[column];
         return key;
     }
 
-    internal static void ResetState() { texts = null; column = 0; }
+    internal static void ResetState() { texts = null; current = "English"; }
 
     static void Load()
     {
