@@ -752,8 +752,8 @@ public partial class ScreenWorkshop : MonoBehaviour, IScreen // Screen where (my
     }
 
     /// <summary>
-    /// Returns the editor to a 5x5 grid with the normal player floor selected. The decrease buttons
-    /// are not touched, because at 5 they are still within range.
+    /// Returns the editor to a 5x5 grid with the normal player floor selected, every resize button
+    /// enabled.
     /// </summary>
     public void Reset()
     {
@@ -770,6 +770,16 @@ public partial class ScreenWorkshop : MonoBehaviour, IScreen // Screen where (my
         {
             buttonIncreaseHeight.isEnabled = true;
             spriteButtonIncreaseHeightBackground.DOFade(1f, fadeTime);
+        }
+        if (!buttonDecreaseWidth.isEnabled)
+        {
+            buttonDecreaseWidth.isEnabled = true;
+            spriteButtonDecreaseWidthBackground.DOFade(1f, fadeTime);
+        }
+        if (!buttonDecreaseHeight.isEnabled)
+        {
+            buttonDecreaseHeight.isEnabled = true;
+            spriteButtonDecreaseHeightBackground.DOFade(1f, fadeTime);
         }
 
         labelWidthSize.text = currentWidth.ToString();

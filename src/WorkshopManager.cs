@@ -195,8 +195,12 @@ public class WorkshopManager : MonoBehaviour
     public void ResizeStage(int width, int height)
     {
         floorsString = floorsString.ResizeArray(height, width);
-        floorsMagnetArea = floorsMagnetArea.ResizeArray(height, width);
+        floorsMagnetArea = new int[height, width];
         LoadWorkshopStage();
+        foreach (ButtonFloorWorkshop magnet in ScreenManager.Instance.screenWorkshop.magnetFloors)
+        {
+            SetMagnetArea(magnet, 1);
+        }
         ScreenManager.Instance.screenWorkshop.ResetMagnetAreas();
     }
 
