@@ -280,7 +280,7 @@ public static class Commands
             }
         }
         Transform top = Top();
-        List<string> buttons = top == null ? new List<string>() : top.GetComponentsInChildren<UIButton>().Where(b => b.isEnabled).Select(ButtonName).Where(b => b != null).Distinct().ToList();
+        List<string> buttons = top == null ? new List<string>() : top.GetComponentsInChildren<UIButton>().Where(b => b.isEnabled).Select(ButtonName).Where(b => b != null).Distinct().OrderBy(b => b, StringComparer.Ordinal).ToList();
         text.AppendLine("buttons: " + string.Join(", ", buttons));
         if (screens.gameScreenGameObj.activeInHierarchy && GameManager.Instance.currentStage.stageFloorsInfo != null)
         {

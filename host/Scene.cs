@@ -548,7 +548,7 @@ public static class Scene
         workshop.buttonResize = Button(workshop.createTopMenu, workshop, "ButtonResize").gameObject;
         workshop.buttonTestStage = Button(workshop.createTopMenu, workshop, "ButtonTestStage").gameObject;
         Button(workshop.createTopMenu, workshop, "ButtonClearBoard");
-        workshop.createTopMenu2 = Obj("Test Menu", workshop.create.transform).transform;
+        workshop.createTopMenu2 = Obj("Test Menu", workshop.create.transform, false).transform;
         workshop.buttonStopTest = Button(workshop.createTopMenu2, workshop, "ButtonStopTest").gameObject;
         workshop.buttonSaveStage = Button(workshop.createTopMenu2, workshop, "ButtonSaveStage").gameObject;
         workshop.buttonRestart = Button(workshop.createTopMenu2, workshop, "ButtonRestart").gameObject;

@@ -126,6 +126,10 @@ public partial class ScreenWorkshop
         {
             if (currentMenu == create)
             {
+                if (GameManager.Instance.workshopMode)
+                {
+                    ButtonStopTest();
+                }
                 WorkshopManager.Instance.stageParent.gameObject.SetActive(false);
                 blockedAreas.gameObject.SetActive(false);
             }
@@ -169,6 +173,8 @@ public partial class ScreenWorkshop
         if (!ScreenManager.Instance.Animating)
         {
             Reset();
+            createTopMenu.gameObject.SetActive(true);
+            createTopMenu2.gameObject.SetActive(false);
             WorkshopManager.Instance.LoadWorkshopStage();
             ClearBlockedAreas();
             ResetMagnetAreas();
@@ -303,6 +309,9 @@ public partial class ScreenWorkshop
         buttonsCreateStage.SetActive(false);
         buttonTestStage.SetActive(false);
         blockedAreas.gameObject.SetActive(false);
+        // The test's own buttons take the place of the editor's.
+        createTopMenu.gameObject.SetActive(false);
+        createTopMenu2.gameObject.SetActive(true);
         createTopMenu2.DOLocalMoveY(0f, 0.3f);
         WorkshopManager.Instance.CreateStageString();
     }
@@ -318,7 +327,8 @@ public partial class ScreenWorkshop
         spriteBackground.alpha = 1f;
         buttonsCreateStage.SetActive(true);
         buttonTestStage.SetActive(true);
-        createTopMenu2.DOLocalMoveY(100f, 0.2f);
+        createTopMenu.gameObject.SetActive(true);
+        createTopMenu2.DOLocalMoveY(100f, 0.2f).OnComplete(() => createTopMenu2.gameObject.SetActive(false));
         WorkshopManager.Instance.LoadWorkshopStage();
         ResetMagnetAreas();
     }
