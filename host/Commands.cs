@@ -247,7 +247,7 @@ public static class Commands
 
     /// <summary>
     /// The current screen, the open screens and popups with their visible labels and buttons, and
-    /// the board in play or in the editor.
+    /// the board in play or in the editor, and where the running minigame's player and enemies are.
     /// </summary>
     static string Show()
     {

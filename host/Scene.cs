@@ -827,7 +827,7 @@ public static class Scene
         launch.lanes = Many(5, i =>
         {
             Transform lane = Label(launch.lanesParent, "Lane " + (i + 1), new[] { "10", "50", "100", "50", "10" }[i]).transform;
-            lane.localPosition = new Vector3(0f, 80f * (i + 1), 0f);
+            lane.localPosition = new Vector3(0f, 40f + 80f * i, 0f);
             return lane;
         });
         launch.maxDistance = 400;

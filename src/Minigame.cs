@@ -44,9 +44,12 @@ public abstract class Minigame : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Called again at the end of a continued run: a record set before the continue still counts.
+    /// </summary>
     public void SaveHighscore()
     {
-        newRecord = score > bestScore;
+        newRecord = score > bestScore || newRecord && score == bestScore;
         if (newRecord)
         {
             bestScore = score;

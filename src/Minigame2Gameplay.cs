@@ -142,6 +142,7 @@ public partial class Minigame2
     void EarnCoin()
     {
         earnedCoins++;
+        SaveManager.Instance.Money++;
         UISprite coin = spriteCoins.Spawn(transform);
         coin.cachedTransform.position = player.position;
         coin.cachedTransform.SetScale(1f);
@@ -152,7 +153,7 @@ public partial class Minigame2
 
     /// <summary>
     /// The continue offer comes once per run and only above 10 bounces, as in the other
-    /// minigames; the complete screen pays the coins.
+    /// minigames.
     /// </summary>
     void DelayEndGame()
     {

@@ -159,6 +159,7 @@ public partial class Minigame3
     void EarnCoin()
     {
         earnedCoins++;
+        SaveManager.Instance.Money++;
         UISprite coin = spriteCoins.Spawn(transform);
         coin.cachedTransform.position = player.position;
         coin.cachedTransform.SetScale(1f);
@@ -188,6 +189,7 @@ public partial class Minigame3
     void Reset()
     {
         playing = false;
+        score = 0;
         CancelInvoke();
         StopAllCoroutines();
         Time.timeScale = 1f;

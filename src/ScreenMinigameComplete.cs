@@ -56,14 +56,13 @@ public partial class ScreenMinigameComplete : MonoBehaviour, IScreen {
 	}	
 	
 	/// <summary>
-	/// Adds the earned coins to the saved money, so each call pays out again.
+	/// The minigame has paid its coins during the run; this only shows them.
 	/// </summary>
 	public void Set(int earnedCoins, int score, int bestScore){
 		labelEarnedCoins.text = string.Format(Localization.Get("ReceivedCoins"), earnedCoins.ToString());
 		labelScore.text = score.ToString();
 		labelBestScore.text = bestScore.ToString();
 		ScreenManager.Instance.screenEvents.UpdateHighscore(EventManager.Instance.currentMinigame.id);
-		SaveManager.Instance.Money+=earnedCoins;
         newRecordObject.SetActive(EventManager.Instance.currentMinigame.newRecord);
 		if (EventManager.Instance.currentMinigame.newRecord){
 			labelNewRecord.text = bestScore.ToString();

@@ -16,6 +16,7 @@ public partial class ScreenMinigameComplete
 
     void AnimateHide()
     {
+        EventManager.Instance.currentMinigame.newRecord = false;
         ScreenManager.Instance.Animating = true;
         spriteBackgroundMask.DOFade(0f, 0.2f);
         earnedCoins.DOLocalMoveX(-480f, 0.2f);

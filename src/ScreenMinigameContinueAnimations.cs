@@ -10,11 +10,15 @@ public partial class ScreenMinigameContinue
     }
 
     /// <summary>
-    /// When the complete screen follows, the mask stays until this screen is disabled, so the
-    /// minigame does not flash between the two.
+    /// A tap while the screen still opens finishes the opening first, and the countdown that EndShow
+    /// starts is stopped with it. When the complete screen follows, the mask stays until this screen
+    /// is disabled, so the minigame does not flash between the two.
     /// </summary>
     void AnimateHide()
     {
+        DOTween.Kill(content, true);
+        CancelInvoke("Countdown");
+        DOTween.Kill("Time");
         ScreenManager.Instance.Animating = true;
         if (fadeOutBackground)
         {
