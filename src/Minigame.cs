@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -65,6 +66,21 @@ public abstract class Minigame : MonoBehaviour
         CancelInvoke();
         StopAllCoroutines();
         Time.timeScale = 1;
+    }
+
+    /// <summary>
+    /// One coin for the run, paid at once, flying up from the character.
+    /// </summary>
+    protected void EarnCoin(UISprite spriteCoins, Transform player)
+    {
+        earnedCoins++;
+        SaveManager.Instance.Money++;
+        UISprite coin = spriteCoins.Spawn(transform);
+        coin.cachedTransform.position = player.position;
+        coin.cachedTransform.SetScale(1f);
+        coin.alpha = 1f;
+        coin.cachedTransform.DOLocalMoveY(coin.cachedTransform.localPosition.y + 80f, 0.5f);
+        coin.DOFade(0f, 0.5f).OnComplete(() => coin.Recycle());
     }
 
     public abstract void StartGame();

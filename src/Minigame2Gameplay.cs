@@ -64,7 +64,7 @@ public partial class Minigame2
         time = Mathf.Max(0.4f, time - 0.01f);
         if (Random.Range(0, 100) < earnCoinsProbability)
         {
-            EarnCoin();
+            EarnCoin(spriteCoins, player);
         }
         StartCoroutine(Bounce(curve));
     }
@@ -137,18 +137,6 @@ public partial class Minigame2
         playerSkin.ChangeFacialExpression(PlayerSkin.FaceExpression.Scared, -1f);
         player.DOScale(new Vector3(1.2f, 0.8f, 1f), 0.1f);
         Invoke("DelayEndGame", 1f);
-    }
-
-    void EarnCoin()
-    {
-        earnedCoins++;
-        SaveManager.Instance.Money++;
-        UISprite coin = spriteCoins.Spawn(transform);
-        coin.cachedTransform.position = player.position;
-        coin.cachedTransform.SetScale(1f);
-        coin.alpha = 1f;
-        coin.cachedTransform.DOLocalMoveY(coin.cachedTransform.localPosition.y + 80f, 0.5f);
-        coin.DOFade(0f, 0.5f).OnComplete(() => coin.Recycle());
     }
 
     /// <summary>

@@ -89,7 +89,7 @@ public partial class Minigame3
         playerSkin.ChangeFacialExpression(PlayerSkin.FaceExpression.Walking);
         if (Random.Range(0, 100) < earnCoinsProbability)
         {
-            EarnCoin();
+            EarnCoin(spriteCoins, player);
         }
         // Every strike brings the enemies in faster, down to 40% of the starting intervals.
         float factor = Mathf.Max(0.4f, 1f - score * 0.02f);
@@ -154,18 +154,6 @@ public partial class Minigame3
         StopAllCoroutines();
         playerSkin.ChangeFacialExpression(PlayerSkin.FaceExpression.Scared, -1f);
         Invoke("DelayEndGame", 1f);
-    }
-
-    void EarnCoin()
-    {
-        earnedCoins++;
-        SaveManager.Instance.Money++;
-        UISprite coin = spriteCoins.Spawn(transform);
-        coin.cachedTransform.position = player.position;
-        coin.cachedTransform.SetScale(1f);
-        coin.alpha = 1f;
-        coin.cachedTransform.DOLocalMoveY(coin.cachedTransform.localPosition.y + 80f, 0.5f);
-        coin.DOFade(0f, 0.5f).OnComplete(() => coin.Recycle());
     }
 
     void ClearEnemies()

@@ -3,12 +3,12 @@ public partial class PopupDalrimex
     void ShowPopup()
     {
         ScreenManager.Instance.ShowUpon(this);
-        PopupAnimation.Open(spriteBackgroundMask, popup, EndShow);
+        ScreenAnimation.Open(spriteBackgroundMask, popup, EndShow);
     }
 
     public void Hide()
     {
         startOpen = false;
-        PopupAnimation.Close(spriteBackgroundMask, popup, EndHide);
+        ScreenAnimation.Close(spriteBackgroundMask, popup, EndHide);
     }
 }

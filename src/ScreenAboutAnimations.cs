@@ -1,18 +1,14 @@
-using DG.Tweening;
+using UnityEngine;
 
 public partial class ScreenAbout
 {
     void AnimateOpen()
     {
-        ScreenManager.Instance.Animating = true;
-        topMenu.DOLocalMoveY(0f, 0.3f);
-        content.DOLocalMoveX(0f, 0.3f).SetEase(Ease.OutBack).OnComplete(EndShow);
+        ScreenAnimation.SlideIn(topMenu, content, EndShow);
     }
 
     void AnimateHide()
     {
-        ScreenManager.Instance.Animating = true;
-        topMenu.DOLocalMoveY(100f, 0.2f);
-        content.DOLocalMoveX(600f, 0.2f).SetEase(Ease.InBack).OnComplete(EndHide);
+        ScreenAnimation.SlideOut(topMenu, 100f, content, new Vector3(600f, 0f, 0f), EndHide);
     }
 }

@@ -1,23 +1,20 @@
+using UnityEngine;
 using DG.Tweening;
 
 public partial class ScreenCustomize
 {
     void AnimateOpen()
     {
-        ScreenManager.Instance.Animating = true;
-        topMenu.DOLocalMoveY(0f, 0.3f);
         bottomSkinsTransform.DOLocalMoveY(0f, 0.3f);
         buttons.DOLocalMoveY(0f, 0.3f);
-        content.DOLocalMoveX(0f, 0.3f).SetEase(Ease.OutBack).OnComplete(EndShow);
+        ScreenAnimation.SlideIn(topMenu, content, EndShow);
     }
 
     void AnimateHide()
     {
-        ScreenManager.Instance.Animating = true;
-        topMenu.DOLocalMoveY(100f, 0.2f);
         bottomSkinsTransform.DOLocalMoveY(-260f, 0.2f);
         buttons.DOLocalMoveY(-150f, 0.2f);
-        content.DOLocalMoveX(600f, 0.2f).SetEase(Ease.InBack).OnComplete(EndHide);
+        ScreenAnimation.SlideOut(topMenu, 100f, content, new Vector3(600f, 0f, 0f), EndHide);
     }
 
     /// <summary>
@@ -27,12 +24,12 @@ public partial class ScreenCustomize
     {
         popupOpen = true;
         contentPopupStylist.gameObject.SetActive(true);
-        PopupAnimation.Open(spriteBackgroundMask, popup, EndOpenPopup);
+        ScreenAnimation.Open(spriteBackgroundMask, popup, EndOpenPopup);
     }
 
     void HidePopup()
     {
         popupOpen = false;
-        PopupAnimation.Close(spriteBackgroundMask, popup, EndHidePopup);
+        ScreenAnimation.Close(spriteBackgroundMask, popup, EndHidePopup);
     }
 }

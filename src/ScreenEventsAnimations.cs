@@ -5,18 +5,14 @@ public partial class ScreenEvents
 {
     void AnimateOpen()
     {
-        ScreenManager.Instance.Animating = true;
         spriteBackgroundStars.DOFade(1f, 0.3f);
-        topMenu.DOLocalMoveY(0f, 0.3f);
-        content.DOLocalMoveY(0f, 0.3f).SetEase(Ease.OutBack).OnComplete(EndShow);
+        ScreenAnimation.SlideIn(topMenu, content, EndShow);
     }
 
     void AnimateHide()
     {
-        ScreenManager.Instance.Animating = true;
         spriteBackgroundStars.DOFade(0f, 0.2f);
-        topMenu.DOLocalMoveY(200f, 0.2f);
-        content.DOLocalMoveY(-770f, 0.2f).SetEase(Ease.InBack).OnComplete(EndHide);
+        ScreenAnimation.SlideOut(topMenu, 200f, content, new Vector3(0f, -770f, 0f), EndHide);
     }
 
     /// <summary>

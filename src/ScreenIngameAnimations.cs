@@ -114,7 +114,7 @@ public partial class ScreenIngame
         {
             popupBuySolution.gameObject.SetActive(true);
             solutionsTopMenu.DOLocalMoveY(0f, 0.3f);
-            PopupAnimation.Open(spriteBackgroundMask2, popupBuySolution, EndShowBuySolution);
+            ScreenAnimation.Open(spriteBackgroundMask2, popupBuySolution, EndShowBuySolution);
         }
     }
 
@@ -174,7 +174,7 @@ public partial class ScreenIngame
         if (!ScreenManager.Instance.Animating)
         {
             solutionsTopMenu.DOLocalMoveY(400f, 0.2f);
-            PopupAnimation.Close(spriteBackgroundMask2, popupBuySolution, EndhideBuySolution);
+            ScreenAnimation.Close(spriteBackgroundMask2, popupBuySolution, EndhideBuySolution);
         }
     }
 

@@ -40,14 +40,14 @@ public class ScreenPopup : MonoBehaviour, IScreen
         content.gameObject.SetActive(true);
         loading.SetActive(!showingSkin);
         skinNotification.SetActive(showingSkin);
-        PopupAnimation.Open(spriteBackgroundMask, popup, EndShow);
+        ScreenAnimation.Open(spriteBackgroundMask, popup, EndShow);
     }
 
     public void Hide()
     {
         startOpen = false;
         showingSkin = false;
-        PopupAnimation.Close(spriteBackgroundMask, popup, EndHide);
+        ScreenAnimation.Close(spriteBackgroundMask, popup, EndHide);
     }
 
     /// <summary>

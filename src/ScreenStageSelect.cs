@@ -66,16 +66,12 @@ public class ScreenStageSelect : MonoBehaviour, IScreen
 
     void AnimateOpen()
     {
-        ScreenManager.Instance.Animating = true;
-        topMenu.DOLocalMoveY(0f, 0.3f);
-        content.DOLocalMoveY(0f, 0.3f).SetEase(Ease.OutBack).OnComplete(EndShow);
+        ScreenAnimation.SlideIn(topMenu, content, EndShow);
     }
 
     void AnimateHide()
     {
-        ScreenManager.Instance.Animating = true;
-        topMenu.DOLocalMoveY(100f, 0.2f);
-        content.DOLocalMoveY(-770f, 0.2f).SetEase(Ease.InBack).OnComplete(EndHide);
+        ScreenAnimation.SlideOut(topMenu, 100f, content, new Vector3(0f, -770f, 0f), EndHide);
     }
 
     void EndShow()
