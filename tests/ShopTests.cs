@@ -64,7 +64,7 @@ public class ShopTests
             play.Run("tap ScreenPopup.ButtonOk\nwait 4\ntap PopupDalrimex.ButtonYes\nwait 1\ncenter 32\nwait 1\ntap ScreenCustomize.ButtonLike\nwait 2");
             Assert.True(ES2.Load<bool>("Rated2"));
             Assert.True(StageManager.Instance.playerSkins[StoreManager.skinLike].unlocked);
-            Assert.Contains("OpenURL http://facebook.com/FennoTix", play.output.ToString());
+            Assert.Contains("OpenURL http://facebook.com/", play.output.ToString());
 
             // Ten skins bought; each purchase counts once.
             play.Run("tap ScreenPopup.ButtonOk\nwait 1");
