@@ -30,7 +30,7 @@ public class Player : MonoBehaviour
     private Vector3 scaleCollisionVertical = new Vector3(1.2f, 0.5f, 1.0f);
 
     /// <summary>
-    /// Values of type.
+    /// The values of type: a normal character, or one that receives the controls inverted.
     /// </summary>
     public static class Type
     {
