@@ -17,7 +17,6 @@ public class PlayerSkin : MonoBehaviour
     /// One face per FaceExpression, in its order; only the current one is active.
     /// </summary>
     public GameObject[] faces;
-    public FaceExpression currentExpression;
 
     public enum FaceExpression
     {
@@ -33,7 +32,6 @@ public class PlayerSkin : MonoBehaviour
     public void ChangeFacialExpression(FaceExpression expression, float time = 0.15f)
     {
         CancelInvoke("SetNormalFace");
-        currentExpression = expression;
         for (int i = 0; i < faces.Length; i++)
         {
             faces[i].SetActive(i == (int)expression);

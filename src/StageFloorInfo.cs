@@ -7,11 +7,9 @@ public class StageFloorInfo
     public string value;
     public ThemeSelector themeSelector;
     public bool havePlayer;
-    public Player player;
 
     public void SetPlayerInFloor(Player player)
     {
-        this.player = player;
         havePlayer = true;
     }
 }

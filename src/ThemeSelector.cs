@@ -8,21 +8,19 @@ public class ThemeSelector : MonoBehaviour
     public UISprite[] sprites;
     public UIAtlas normalAtlas;
     public UIAtlas halloweenAtlas;
-    public bool halloweenActive;
 
     public void ApplyNormalTheme()
     {
-        SetAtlas(normalAtlas, false);
+        SetAtlas(normalAtlas);
     }
 
     public void ApplyHalloweenTheme()
     {
-        SetAtlas(halloweenAtlas, true);
+        SetAtlas(halloweenAtlas);
     }
 
-    void SetAtlas(UIAtlas atlas, bool halloween)
+    void SetAtlas(UIAtlas atlas)
     {
-        halloweenActive = halloween;
         for (int i = 0; i < sprites.Length; i++)
         {
             sprites[i].atlas = atlas;
