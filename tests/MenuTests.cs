@@ -76,7 +76,7 @@ public class MenuTests
             play.ToMainMenu();
             play.Run("tap ScreenMainMenu.ButtonOptions\nwait 1\ntap ScreenOptions.ButtonMusic\ntap ScreenOptions.ButtonSound\ntap ScreenOptions.ButtonLanguage");
             Assert.Equal(0f, SoundManager.musicVolume);
-            Assert.Equal("Chapter1Name", ScreenManager.Instance.screenChapterSelect.buttonsChapter[0].labelChapterName.text);
+            Assert.Equal("Primeros pasos", ScreenManager.Instance.screenChapterSelect.buttonsChapter[0].labelChapterName.text);
             play.Restart();
             Assert.False(SaveManager.Instance.Music);
             Assert.False(SaveManager.Instance.Sound);
