@@ -169,6 +169,7 @@ public partial class ScreenCustomize : MonoBehaviour, IScreen
 		gameObject.SetActive(true);
 		content.SetLocalPositionX(600f);
 		AnimateOpen();
+		indexCentered = SaveManager.Instance.Skin;
 		if (!created)
 		{
 			CreateScreen();

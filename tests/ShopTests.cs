@@ -26,6 +26,11 @@ public class ShopTests
             Assert.Equal(5, SaveManager.Instance.Skin);
             Assert.True(StageManager.Instance.playerSkins[5].unlocked);
             Assert.Same(StageManager.Instance.playerSkins[5], StageManager.Instance.currentPlayerSkin);
+
+            // Centring Classic on the first visit after the restart offers it, though the screen opened on Grape.
+            play.Run("wait 3\ntap ScreenMainMenu.ButtonCustomize\nwait 1\ncenter 0\nwait 1");
+            Assert.Equal("Classic", ScreenManager.Instance.screenCustomize.labelName.text);
+            Assert.True(ScreenManager.Instance.screenCustomize.buttonSelect.activeSelf);
         }
     }
 
