@@ -128,7 +128,6 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) { return Vec(t, null, endValue, true, true, true, duration); }
         public static Tweener DOScale(this Transform t, float endValue, float duration) { return Vec(t, null, Vector3.one * endValue, true, true, true, duration); }
         public static Tweener DOScaleX(this Transform t, float endValue, float duration) { return Vec(t, null, new Vector3(endValue, 0, 0), true, false, false, duration); }
-        public static Tweener DOScaleY(this Transform t, float endValue, float duration) { return Vec(t, null, new Vector3(0, endValue, 0), false, true, false, duration); }
 
         // local: true localPosition, false position, null localScale; only the chosen axes move.
         static Tweener Vec(Transform t, bool? local, Vector3 end, bool x, bool y, bool z, float duration)

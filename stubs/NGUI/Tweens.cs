@@ -3,7 +3,7 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
+    public enum Style { Once, PingPong }
 
     public Style style = Style.Once;
     public float duration = 1f;
@@ -17,7 +17,6 @@ public abstract class UITweener : MonoBehaviour
         elapsed += Time.deltaTime;
         float f = duration > 0f ? elapsed / duration : 1f;
         if (style == Style.Once && f >= 1f) { OnUpdate(1f); enabled = false; return; }
-        if (style == Style.Loop) f %= 1f;
         if (style == Style.PingPong) { f %= 2f; if (f > 1f) f = 2f - f; }
         OnUpdate(f);
     }

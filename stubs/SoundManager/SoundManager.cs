@@ -8,7 +8,6 @@ public static class SoundManager
 
     public static float musicVolume { get; private set; }
     public static float sfxVolume { get; private set; }
-    public static float crossDuration { get; private set; }
     public static bool paused { get; private set; }
 
     static SoundManager() { ResetState(); }
@@ -32,7 +31,7 @@ public static class SoundManager
 
     public static AudioSource GetCurrentAudioSource() { return music; }
     public static void StopMusic() { music = null; }
-    public static void SetCrossDuration(float duration) { crossDuration = duration; }
+    public static void SetCrossDuration(float duration) { }
     public static void Pause() { paused = true; }
     public static void UnPause() { paused = false; }
     public static void SetVolumeMusic(float volume) { musicVolume = volume; if (music != null) music.volume = volume; }
@@ -43,6 +42,6 @@ public static class SoundManager
 
     internal static void ResetState()
     {
-        music = null; musicVolume = sfxVolume = 1f; crossDuration = 0f; paused = false;
+        music = null; musicVolume = sfxVolume = 1f; paused = false;
     }
 }

@@ -40,12 +40,11 @@ namespace UnityEngine
         static readonly Queue<(bool down, Vector3 pos)> mouse = new Queue<(bool, Vector3)>();
         static readonly List<KeyCode> keys = new List<KeyCode>();
         static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-        static bool down, up, held;
+        static bool down, up;
 
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-        public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
         public static void SimulateMouse(bool down, Vector3 position) { mouse.Enqueue((down, position)); }
@@ -60,13 +59,13 @@ namespace UnityEngine
             if (mouse.Count == 0) return;
             var e = mouse.Dequeue();
             mousePosition = e.pos;
-            down = e.down; up = !e.down; held = e.down;
+            down = e.down; up = !e.down;
         }
 
         internal static void Reset()
         {
             mouse.Clear(); keys.Clear(); keysUp.Clear();
-            down = up = held = false; mousePosition = Vector3.zero;
+            down = up = false; mousePosition = Vector3.zero;
         }
     }
 
@@ -141,14 +140,12 @@ namespace UnityEngine
 
     public class BoxCollider : Collider { }
 
-    // Keeps its settings and play state; no particles are simulated.
+    // Keeps its settings; no particles are simulated.
     public class ParticleSystem : Component
     {
         public float startSize = 1f;
-        [SerializeField] bool playing;
-        public bool isPlaying { get { return playing; } }
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
+        public void Play() { }
+        public void Stop() { }
         public void Clear() { }
     }
 
