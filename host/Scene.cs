@@ -838,6 +838,8 @@ public static class Scene
         launch.labelTutorial = Label(launch.transform, "Label Tutorial");
         launch.spriteCoins = Prefab<UISprite>("Coin 1");
         Fill(launch);
+        // Minigame 1 starts active in the scene: its Start hides it after the first frame.
+        launch.gameObject.SetActive(true);
 
         Minigame2 trampoline = Minigame<Minigame2>(2, colors, new[] { 10, 25, 40 });
         trampoline.player = Obj("Player", trampoline.transform).transform;

@@ -83,7 +83,7 @@ public partial class Minigame1 : Minigame
 		}
 	}
 
-	private System.Collections.IEnumerable Start()
+	private System.Collections.IEnumerator Start()
 	{
 		yield return new WaitForEndOfFrame();
 		gameObject.SetActive(false);

@@ -9,6 +9,7 @@ public class StartTests
         using (Play play = new Play(withServer: true))
         {
             play.Run("wait 3");
+            Assert.False(EventManager.Instance.minigame1.gameObject.activeSelf);
             ScreenManager screens = ScreenManager.Instance;
             Assert.Same(screens.screenMainMenu, screens.currentScreen);
             Assert.Equal(0f, screens.widgetLoading.alpha);
