@@ -284,11 +284,11 @@ public class SaveManager : MonoBehaviour
 
 		if(ES2.Exists("Music"))
 		{
-			music = ES2.Load<bool>("Music");
+			Music = ES2.Load<bool>("Music");
 		}
 		else
 		{
-			music = true;
+			Music = true;
 		}
 		
 		if(ES2.Exists("Sound"))

@@ -75,6 +75,8 @@ public class ScreenshotContent : MonoBehaviour
         PrefabManager.Instance.dirLeft.RecycleAll ();
         PrefabManager.Instance.dirUp.RecycleAll ();
         PrefabManager.Instance.dirRight.RecycleAll ();
+        PrefabManager.Instance.axisBarrier.RecycleAll ();
+        PrefabManager.Instance.magnet.RecycleAll ();
 
         Vector2 position = new Vector2 ();
         int startPositionX = 0;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -79,6 +80,7 @@ public class MenuTests
             Assert.Equal("Primeros pasos", ScreenManager.Instance.screenChapterSelect.buttonsChapter[0].labelChapterName.text);
             play.Restart();
             Assert.False(SaveManager.Instance.Music);
+            Assert.Equal(0f, SoundManager.musicVolume);
             Assert.False(SaveManager.Instance.Sound);
             Assert.Equal(0f, SoundManager.sfxVolume);
             Assert.Equal("Spanish", Localization.language);
@@ -130,6 +132,7 @@ public class MenuTests
         using (Play play = new Play())
         {
             SaveManager.Instance.SaveMyStage("1000/4x4/PN E E E,B B B E,E E E E,E B B B/rdld");
+            SaveManager.Instance.SaveMyStage("1001/4x4/PN E BH M,E E E E,E E E E,E E E E/r");
             play.ToMainMenu();
             play.OpenStage(1, 1);
             play.Swipes(StageManager.Instance.currentStageOriginal.solution);
@@ -142,6 +145,10 @@ public class MenuTests
             play.Run("tap ScreenLevelComplete.ButtonMenu\nwait 1\ntap ScreenStageSelect.ButtonBack\nwait 1\ntap ScreenChapterSelect.ButtonBack\nwait 1\ntap ScreenMainMenu.ButtonWorkshop\nwait 1\ntap ScreenWorkshop.ButtonMyLevels\nwait 1\ntap ScreenWorkshop.ButtonShareMyLevel 000\nwait 1");
             Assert.Contains("Share sheet: \"Try my level, code 000RS!\" with a screenshot", play.output.ToString());
             Assert.True(ScreenManager.Instance.screenWorkshop.gameObject.activeSelf);
+
+            // A picture drawn after one with a barrier and a magnet shows neither.
+            play.Run("tap ScreenWorkshop.ButtonShareMyLevel 001\nwait 1\ntap ScreenWorkshop.ButtonShareMyLevel 000\nwait 1");
+            Assert.DoesNotContain(ScreenManager.Instance.screenshotContent.stageParentPosition.Cast<Transform>(), t => t.gameObject.activeSelf && (t.name.StartsWith("Barrier") || t.name.StartsWith("Magnet")));
         }
     }
 }
