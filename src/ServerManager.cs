@@ -56,7 +56,7 @@ public class ServerManager : MonoBehaviour {
 	private int i = 0;
 
 	private IEnumerator GetEventsInfo() {
-		www = new WWW(getEventsUrl);
+		WWW www = new WWW(getEventsUrl);
 		yield return www;
 
 		if(www != null && string.IsNullOrEmpty(www.error)){
@@ -77,7 +77,7 @@ public class ServerManager : MonoBehaviour {
 	}
 
 	private IEnumerator GetEventsInfoAndOpenScreen() {
-		www = new WWW(getEventsUrl);
+		WWW www = new WWW(getEventsUrl);
 		yield return www;
 
 		if(www != null){
@@ -109,7 +109,7 @@ public class ServerManager : MonoBehaviour {
 	}
 
 	private IEnumerator GetEventsInfoAndRefreshScreen() {
-		www = new WWW(getEventsUrl);
+		WWW www = new WWW(getEventsUrl);
 		yield return www;
 
 		if(www != null){
@@ -153,7 +153,7 @@ public class ServerManager : MonoBehaviour {
 		form.AddField("solution", solution);
 		form.AddField("hash", hash);
 
-		www = new WWW(saveStageURL, form);
+		WWW www = new WWW(saveStageURL, form);
 		yield return www;
 		
 		if(www != null){
@@ -173,7 +173,7 @@ public class ServerManager : MonoBehaviour {
 	}
 
 	private IEnumerator GetTop10(){
-		www = new WWW(getTop10URL);
+		WWW www = new WWW(getTop10URL);
 		yield return www;
 
 		if(www != null){
@@ -194,7 +194,7 @@ public class ServerManager : MonoBehaviour {
 	}
 
 	private IEnumerator GetRandom(){
-		www = new WWW(getRandomURL);
+		WWW www = new WWW(getRandomURL);
 		yield return www;
 		if(www != null){
 
@@ -221,7 +221,7 @@ public class ServerManager : MonoBehaviour {
 		WWWForm form = new WWWForm();
 		form.AddField("idStage", idStage);
 
-		www = new WWW(getStageByIDURL, form);
+		WWW www = new WWW(getStageByIDURL, form);
 		yield return www;
 
 		if(www != null){
@@ -260,7 +260,7 @@ public class ServerManager : MonoBehaviour {
 		WWWForm form = new WWWForm();
 		form.AddField("idStage", idStage);
 
-		www = new WWW(getPromocodeURL, form);
+		WWW www = new WWW(getPromocodeURL, form);
 		yield return www;
 
 		if(www != null){
@@ -330,7 +330,7 @@ public class ServerManager : MonoBehaviour {
 		}
 		form.AddField("hash", hash);
 
-		www = new WWW(likeStageURL, form);
+		WWW www = new WWW(likeStageURL, form);
 		yield return www;
 		if(www != null){
 			if(!string.IsNullOrEmpty(www.error)){
@@ -360,7 +360,7 @@ public class ServerManager : MonoBehaviour {
 		}
 		form.AddField("hash", hash);
 
-		www = new WWW(dislikeStageURL, form);
+		WWW www = new WWW(dislikeStageURL, form);
 		yield return www;
 		if(www != null){
 			if(!string.IsNullOrEmpty(www.error)){
@@ -384,7 +384,7 @@ public class ServerManager : MonoBehaviour {
 		WWWForm form = new WWWForm();
 		form.AddField("idStage", idStage);
 
-		www = new WWW(getLikesDislikesURL, form);
+		WWW www = new WWW(getLikesDislikesURL, form);
 		yield return www;
 
 		if(www != null && string.IsNullOrEmpty(www.error)){

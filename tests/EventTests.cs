@@ -141,7 +141,10 @@ public class EventTests
 
             play.Run("tap ScreenEvents.ButtonBack\nwait 3600");
             play.server.Clock = () => GameServer.EventEpoch.AddHours(2.05);
-            play.Run("tap ScreenMainMenu.ButtonEvents\nwait 2");
+            // A likes fetch started while the events request is pending reads its own reply.
+            ScreenManager.Instance.screenMainMenu.ButtonEvents();
+            InternetChecker.Instance.CheckInternetAndExecuteOnServer("GetLikesDislikes", new[] { "1" }, false);
+            play.Run("wait 2");
             Assert.Same(ScreenManager.Instance.screenEvents, ScreenManager.Instance.currentScreen);
             Assert.Equal(new[] { "0Button Event 3", "1Button Event 1", "2Button Event 2" }, Order());
         }
