@@ -227,9 +227,11 @@ public class ScreenManager : MonoBehaviour
             // Ad SDKs get the back key first; if either consumes it, the screen stack must not
             // also step back.
             if (ChartboostSDK.CBExternal.onBackPressed() || AdsManager.OnBackPressed()) return;
-            // currentScreen is null until the first Show, so in normal mode a back key during the
-            // first 1.5 seconds reaches this with nothing assigned.
-            currentScreen.Back();
+            // currentScreen is null until the first Show, in normal mode the first 1.5 seconds.
+            if (currentScreen != null)
+            {
+                currentScreen.Back();
+            }
         }
     }
 
@@ -238,12 +240,13 @@ public class ScreenManager : MonoBehaviour
         lastScreen = currentScreen;
         currentScreen = screen;
         currentScreen.Show();
-        // The new screen is shown before the old one is hidden, so both are briefly active in the
+        // The new screen is shown before the old ones are hidden, so both are briefly active in the
         // same frame.
-        if (openScreens.Count > 0)
+        while (openScreens.Count > 0)
         {
            Hide(openScreens[0]);
         }
+        currentScreen = screen;
         openScreens.Add(currentScreen);
     }
 

@@ -206,6 +206,13 @@ public class ChapterTests
             play.Run("key escape\nwait 1");
             Assert.Same(screens.screenMainMenu, screens.currentScreen);
             Assert.DoesNotContain("Quit", play.output.ToString());
+
+            // A screen shown over a stacked one takes the place of both.
+            play.Run("tap ScreenMainMenu.ButtonOptions\nwait 1");
+            screens.Show(screens.screenChapterSelect);
+            play.Run("wait 1");
+            Assert.Equal(new IScreen[] { screens.screenChapterSelect }, screens.openScreens);
+            Assert.False(screens.screenOptions.gameObject.activeSelf);
         }
     }
 }
