@@ -93,7 +93,7 @@ public partial class PopupDalrimex : MonoBehaviour, IScreen
     }
 
     /// <summary>
-    /// Leaves methodOk as set by the last ok popup, so ButtonOk may still send that message.
+    /// Later closes the rate popup through ButtonOk, which sends no message.
     /// </summary>
     public void ShowPopupRate(GameObject screenToSendMessage, string messageKey, string methodYes)
     {
@@ -103,6 +103,7 @@ public partial class PopupDalrimex : MonoBehaviour, IScreen
 
         this.screenToSendMessage = screenToSendMessage;
         this.methodYes = methodYes;
+        this.methodOk = string.Empty;
         labelMessage.text = Localization.Get(messageKey);
         ShowPopup();
     }

@@ -76,7 +76,7 @@ public partial class ScreenLevelComplete : MonoBehaviour, IScreen
 
 	private void ShowShareMessage()
 	{
-		shareMessage.localScale = new Vector2(1, 0);
+		shareMessage.localScale = new Vector2(1, 1);
 	}
 
 	private void DelayAnimateSkin()

@@ -38,9 +38,8 @@ public class UIScaleOnCenter : MonoBehaviour
             {
                 Debug.LogWarning ( GetType () + " requires " + typeof ( UIScrollView ) +
                   " on a parent object in order to work", this );
-                // No return here: without a scroll view the method goes on and Update would find
-                // mDrag null.
                 Destroy ( this );
+                return;
             }
         }
 
@@ -96,9 +95,15 @@ public class UIScaleOnCenter : MonoBehaviour
         {
             float cachedItemPosition;
 
-            // Only X is used even for a vertical grid, so distance from centre is always
-            // horizontal.
-            cachedItemPosition = Mathf.Abs ( dragLocalPosition.x + items [ i ].localPosition.x );
+            // Distance from centre along the grid's own axis.
+            if ( scrollViewIsHorizontal )
+            {
+                cachedItemPosition = Mathf.Abs ( dragLocalPosition.x + items [ i ].localPosition.x );
+            }
+            else
+            {
+                cachedItemPosition = Mathf.Abs ( dragLocalPosition.y + items [ i ].localPosition.y );
+            }
 
             // 1 at the centre, 0 at maxOffset, negative further out; e.g. with cellWidth 200 and 2
             // children, an item 100 away gives 0.75.
