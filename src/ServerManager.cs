@@ -36,8 +36,6 @@ public class ServerManager : MonoBehaviour {
 		StartCoroutine(GetEventsInfo());
 	}
 
-	private WWW www;
-
 	public DateTime GetUpdatedServerTime () {
 		return serverTime.AddSeconds(Time.realtimeSinceStartup - timeDifferenceSinceStartup); 
 	}
