@@ -19,7 +19,6 @@ public class CrossAdsManager : MonoBehaviour {
 	public bool isFetched;
 	public Texture2D textureAd;
 
-	private WWW www;
 	string platform;
 
 	private static CrossAdsManager instance;
@@ -51,7 +50,7 @@ public class CrossAdsManager : MonoBehaviour {
 		WWWForm form = new WWWForm();
 		form.AddField("game_name", "mrsquare");
 		form.AddField("platform", platform);
-		www = new WWW(getCrossAdInfoURL, form);
+		WWW www = new WWW(getCrossAdInfoURL, form);
 
 		yield return www;
 		if (www != null) {
@@ -81,7 +80,7 @@ public class CrossAdsManager : MonoBehaviour {
 		WWWForm form = new WWWForm();
 		form.AddField("id", loadedAdId);
 		form.AddField("platform", platform);
-		www = new WWW(viewAdURL, form);
+		WWW www = new WWW(viewAdURL, form);
 
 		yield return www;
 		if (www != null) {
@@ -100,7 +99,7 @@ public class CrossAdsManager : MonoBehaviour {
 		WWWForm form = new WWWForm();
 		form.AddField("id", loadedAdId);
 		form.AddField("platform", platform);
-		www = new WWW(clickAdURL, form);
+		WWW www = new WWW(clickAdURL, form);
 
 		yield return www;
 		if (www != null) {
