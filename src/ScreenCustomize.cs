@@ -109,36 +109,35 @@ public partial class ScreenCustomize : MonoBehaviour, IScreen
 	{
 		// Buttons are laid out by ascending price. The grid order therefore differs from the skin
 		// ids.
-		List<PlayerSkin> list = StageManager.Instance.playerSkins.OrderBy((PlayerSkin o) => o.price).ToList();
-		buttonsSkins = new ButtonSkin[list.Count];
+		List<PlayerSkin> skinsByPrice = StageManager.Instance.playerSkins.OrderBy(skin => skin.price).ToList();
+		buttonsSkins = new ButtonSkin[skinsByPrice.Count];
 		// Falls back to the random button when no listed skin matches the saved skin.
 		currentButtonSkin = buttonRandom;
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < skinsByPrice.Count; i++)
 		{
-			Transform transform = buttonSkin.Spawn(gridTransform);
-			buttonsSkins[i] = transform.GetComponent<ButtonSkin>();
-			transform.localScale = Vector3.one;
-			// The temporary name is the price. Lines 331-334 rename each button to its skin id,
-			// which UnlockButtonSkin looks up with FindChild.
-			transform.name = list[i].price.ToString();
-			if (SaveManager.Instance.Skin == list[i].id)
+			Transform skinButton = buttonSkin.Spawn(gridTransform);
+			buttonsSkins[i] = skinButton.GetComponent<ButtonSkin>();
+			skinButton.localScale = Vector3.one;
+			// The temporary name is the price. The loop at the end of this method renames each button
+			// to its skin id, which UnlockButtonSkin looks up with FindChild.
+			skinButton.name = skinsByPrice[i].price.ToString();
+			if (SaveManager.Instance.Skin == skinsByPrice[i].id)
 			{
-				currentButtonSkin = transform;
+				currentButtonSkin = skinButton;
 			}
 			// Spawns a copy of the skin as a preview inside the button, scaled to 0.7.
-			Transform transform2 = list[i].cachedTransform.Spawn(transform);
-			transform2.localScale = new Vector3(0.7f, 0.7f, 0.7f);
-			transform2.gameObject.SetActive(true);
-			buttonsSkins[i].playerSkin = transform2.GetComponent<PlayerSkin>();
-			if (!list[i].unlocked)
+			Transform skinPreview = skinsByPrice[i].cachedTransform.Spawn(skinButton);
+			skinPreview.localScale = new Vector3(0.7f, 0.7f, 0.7f);
+			skinPreview.gameObject.SetActive(true);
+			buttonsSkins[i].playerSkin = skinPreview.GetComponent<PlayerSkin>();
+			if (!skinsByPrice[i].unlocked)
 			{
-				transform.FindChild("Lock").gameObject.SetActive(true);
+				skinButton.FindChild("Lock").gameObject.SetActive(true);
 				// Locked skins are drawn with the gray atlas. Unlocking swaps them back to
 				// normalAtlas.
-				UISprite[] componentsInChildren = transform2.GetComponentsInChildren<UISprite>(true);
-				foreach (UISprite uISprite in componentsInChildren)
+				foreach (UISprite sprite in skinPreview.GetComponentsInChildren<UISprite>(true))
 				{
-					uISprite.atlas = atlasGray;
+					sprite.atlas = atlasGray;
 				}
 			}
 		}
@@ -270,18 +269,17 @@ public partial class ScreenCustomize : MonoBehaviour, IScreen
 	private void OnCenterOnChild(GameObject centeredObject)
 	{
 		this.centeredObject = centeredObject;
-		int num = 0;
 		// The random button is named "?" and is mapped to the sentinel id 999. All other buttons
 		// carry their skin id.
-		num = ((!(centeredObject.name == "?")) ? centeredObject.GetComponent<ButtonSkin>().playerSkin.id : 999);
+		int skinId = centeredObject.name == "?" ? 999 : centeredObject.GetComponent<ButtonSkin>().playerSkin.id;
 		// Repeated center events on the same skin are ignored.
-		if (num != indexCentered)
+		if (skinId != indexCentered)
 		{
-			indexCentered = num;
+			indexCentered = skinId;
 			ChangeSkin(indexCentered);
-			if (num != SaveManager.Instance.Skin)
+			if (skinId != SaveManager.Instance.Skin)
 			{
-				if (num != 999)
+				if (skinId != 999)
 				{
 					// Indexes playerSkins by skin id, so this assumes each skin's id equals its
 					// position in that list.
@@ -395,12 +393,11 @@ public partial class ScreenCustomize : MonoBehaviour, IScreen
 		// Only acts once the grid holds spawned buttons, meaning CreateScreen has run.
 		if (gridTransform.childCount > 1)
 		{
-			Transform transform = gridTransform.FindChild(skinIndex.ToString());
-			transform.FindChild("Lock").gameObject.SetActive(false);
-			UISprite[] componentsInChildren = transform.GetComponentsInChildren<UISprite>(true);
-			foreach (UISprite uISprite in componentsInChildren)
+			Transform skinButton = gridTransform.FindChild(skinIndex.ToString());
+			skinButton.FindChild("Lock").gameObject.SetActive(false);
+			foreach (UISprite sprite in skinButton.GetComponentsInChildren<UISprite>(true))
 			{
-				uISprite.atlas = normalAtlas;
+				sprite.atlas = normalAtlas;
 			}
 		}
 	}
@@ -411,10 +408,9 @@ public partial class ScreenCustomize : MonoBehaviour, IScreen
 		{
 			SoundManager.PlaySFX("money");
 			centeredObject.transform.FindChild("Lock").gameObject.SetActive(false);
-			UISprite[] componentsInChildren = centeredObject.GetComponentsInChildren<UISprite>(true);
-			foreach (UISprite uISprite in componentsInChildren)
+			foreach (UISprite sprite in centeredObject.GetComponentsInChildren<UISprite>(true))
 			{
-				uISprite.atlas = normalAtlas;
+				sprite.atlas = normalAtlas;
 			}
 			labelDescription.text = Localization.Get("SkinDesc" + indexCentered);
 			// Purchase flow: the counter is incremented, the skin is unlocked in the save, and
