@@ -56,10 +56,10 @@ public class ButtonFloorWorkshop : MonoBehaviour
                 
                 break;
             case "PN":
-                SetPlayer(0);
+                SetPlayer(Player.Type.Normal);
                 break;
             case "PI":
-                SetPlayer(1);
+                SetPlayer(Player.Type.ReceivedControllerInverted);
                 break;
             case "B":
                 Transform block = PrefabManager.Instance.block.Spawn();
@@ -127,34 +127,17 @@ public class ButtonFloorWorkshop : MonoBehaviour
         currentFloorTransform = t;
     }
 
-    private void SetPlayer(int type)// 0 - normal 1 - inverted
+    private void SetPlayer(int type)
     {
         Player player;
 
-        if (type == 0)
+        if (type == Player.Type.Normal)
         {
             player = PrefabManager.Instance.player.Spawn().GetComponent<Player>();
         }
         else
         {
             player = PrefabManager.Instance.playerInverted.Spawn().GetComponent<Player>();
-
-
-            // cameraScale is computed but never read; particles use the stage parent's actual
-            // scale.
-            float cameraScale = 1.0f;
-            if (ScreenManager.Instance.screenWorkshop.currentHeight >= ScreenManager.Instance.screenWorkshop.currentWidth)
-            {
-                cameraScale = 2.6f / ((float)ScreenManager.Instance.screenWorkshop.currentWidth);
-
-                cameraScale *= 1.77777f / ScreenManager.Instance.screenAspect;
-                cameraScale *= 0.9f;
-            }
-            else
-            {
-                cameraScale = 3f / ((float)ScreenManager.Instance.screenWorkshop.currentHeight);
-            }
-            
             player.SetParticleSize(WorkshopManager.Instance.stageParent.localScale.x);
         }
 

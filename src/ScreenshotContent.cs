@@ -166,159 +166,159 @@ public class ScreenshotContent : MonoBehaviour
     /// </summary>
     public void SetFloor ( string strFloor, Vector2 pos, bool recycleCurrent = false )
     {
-        Transform tempT = ( PrefabManager.Instance.floor.Spawn () );
+        Transform floorTile = PrefabManager.Instance.floor.Spawn ();
         if ( StageManager.Instance.otherThemeActive )
         {
-            tempT.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
+            floorTile.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
         }
         else
         {
-            tempT.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
+            floorTile.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
         }
 
-        AddChildToStageParent ( tempT, pos );
+        AddChildToStageParent ( floorTile, pos );
 
         switch ( strFloor )
         {
             case "PN":
-                SetPlayer ( 0, pos );
+                SetPlayer ( Player.Type.Normal, pos );
                 break;
             case "PI":
-                SetPlayer ( 1, pos );
+                SetPlayer ( Player.Type.ReceivedControllerInverted, pos );
                 break;
             case "B":
-                Transform tempT1 = ( PrefabManager.Instance.block.Spawn () );
+                Transform block = PrefabManager.Instance.block.Spawn ();
                 if ( StageManager.Instance.otherThemeActive )
                 {
-                    tempT1.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
+                    block.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
                 }
                 else
                 {
-                    tempT1.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
+                    block.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
                 }
 
-                AddChildToStageParent ( tempT1, pos );
+                AddChildToStageParent ( block, pos );
                 break;
             case "DD":
-                Transform tempT2 = ( PrefabManager.Instance.dirDown.Spawn () );
+                Transform arrowDown = PrefabManager.Instance.dirDown.Spawn ();
                 if ( StageManager.Instance.otherThemeActive )
                 {
-                    tempT2.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
+                    arrowDown.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
                 }
                 else
                 {
-                    tempT2.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
+                    arrowDown.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
                 }
 
-                AddChildToStageParent ( tempT2, pos );
+                AddChildToStageParent ( arrowDown, pos );
                 break;
             case "DL":
-                Transform tempT3 = ( PrefabManager.Instance.dirLeft.Spawn () );
+                Transform arrowLeft = PrefabManager.Instance.dirLeft.Spawn ();
                 if ( StageManager.Instance.otherThemeActive )
                 {
-                    tempT3.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
+                    arrowLeft.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
                 }
                 else
                 {
-                    tempT3.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
+                    arrowLeft.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
                 }
 
-                AddChildToStageParent ( tempT3, pos );
+                AddChildToStageParent ( arrowLeft, pos );
                 break;
             case "DU":
-                Transform tempT4 = ( PrefabManager.Instance.dirUp.Spawn () );
+                Transform arrowUp = PrefabManager.Instance.dirUp.Spawn ();
                 if ( StageManager.Instance.otherThemeActive )
                 {
-                    tempT4.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
+                    arrowUp.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
                 }
                 else
                 {
-                    tempT4.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
+                    arrowUp.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
                 }
 
-                AddChildToStageParent ( tempT4, pos );
+                AddChildToStageParent ( arrowUp, pos );
                 break;
             case "DR":
-                Transform tempT5 = ( PrefabManager.Instance.dirRight.Spawn () );
+                Transform arrowRight = PrefabManager.Instance.dirRight.Spawn ();
                 if ( StageManager.Instance.otherThemeActive )
                 {
-                    tempT5.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
+                    arrowRight.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
                 }
                 else
                 {
-                    tempT5.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
+                    arrowRight.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
                 }
 
-                AddChildToStageParent ( tempT5, pos );
+                AddChildToStageParent ( arrowRight, pos );
                 break;
             case "P":
-                Transform tempT6 = ( PrefabManager.Instance.portal.Spawn () );
+                Transform portal = PrefabManager.Instance.portal.Spawn ();
                 if ( StageManager.Instance.otherThemeActive )
                 {
-                    tempT6.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
+                    portal.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
                 }
                 else
                 {
-                    tempT6.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
+                    portal.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
                 }
 
-                AddChildToStageParent ( tempT6, pos );
+                AddChildToStageParent ( portal, pos );
                 break;
             case "BH":
                 // Both barrier codes use one prefab; the angle is always set because a pooled
                 // barrier may keep the rotation of its last use.
-                Transform tempT7 = ( PrefabManager.Instance.axisBarrier.Spawn () );
-                tempT7.localEulerAngles = Vector3.zero;
+                Transform barrierHorizontal = PrefabManager.Instance.axisBarrier.Spawn ();
+                barrierHorizontal.localEulerAngles = Vector3.zero;
                 if ( StageManager.Instance.otherThemeActive )
                 {
-                    tempT7.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
+                    barrierHorizontal.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
                 }
                 else
                 {
-                    tempT7.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
+                    barrierHorizontal.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
                 }
 
-                AddChildToStageParent ( tempT7, pos );
+                AddChildToStageParent ( barrierHorizontal, pos );
                 break;
             case "BV":
-                Transform tempT8 = ( PrefabManager.Instance.axisBarrier.Spawn () );
-                tempT8.localEulerAngles = new Vector3 ( 0f, 0, 90 );
+                Transform barrierVertical = PrefabManager.Instance.axisBarrier.Spawn ();
+                barrierVertical.localEulerAngles = new Vector3 ( 0f, 0, 90 );
                 if ( StageManager.Instance.otherThemeActive )
                 {
-                    tempT8.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
+                    barrierVertical.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
                 }
                 else
                 {
-                    tempT8.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
+                    barrierVertical.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
                 }
 
-                AddChildToStageParent ( tempT8, pos );
+                AddChildToStageParent ( barrierVertical, pos );
                 break;
             case "M":
-                Transform tempT9 = ( PrefabManager.Instance.magnet.Spawn () );
+                Transform magnet = PrefabManager.Instance.magnet.Spawn ();
                 if ( StageManager.Instance.otherThemeActive )
                 {
-                    tempT9.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
+                    magnet.GetComponent<ThemeSelector> ().ApplyHalloweenTheme ();
                 }
                 else
                 {
-                    tempT9.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
+                    magnet.GetComponent<ThemeSelector> ().ApplyNormalTheme ();
                 }
 
-                AddChildToStageParent ( tempT9, pos );
+                AddChildToStageParent ( magnet, pos );
                 break;
         }
     }
 
     /// <summary>
-    /// Type 0 spawns the normal player, any other value spawns the inverted player, which also gets
+    /// The normal type spawns the normal player, any other value spawns the inverted player, which also gets
     /// a question mark for the picture.
     /// </summary>
     void SetPlayer ( int type, Vector2 pos )
     {
         Player player;
 
-        if ( type == 0 )
+        if ( type == Player.Type.Normal )
         {
             player = ( PrefabManager.Instance.player.Spawn () ).GetComponent<Player> ();
         }

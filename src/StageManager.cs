@@ -270,11 +270,11 @@ public partial class StageManager : MonoBehaviour
 
                 if (value == "PN")
                 {
-                    SetPlayer(startPosition, 0, i, j);
+                    SetPlayer(startPosition, Player.Type.Normal, i, j);
                 }
                 else if (value == "PI")
                 {
-                    SetPlayer(startPosition, 1, i, j);
+                    SetPlayer(startPosition, Player.Type.ReceivedControllerInverted, i, j);
                 }
                 else if (value == "B")
                 {
@@ -409,7 +409,7 @@ public partial class StageManager : MonoBehaviour
     void SetPlayer(Vector2 pos, int type, int indexVertical, int indexHorizontal)
     {
         Player player;
-        if (type == 0)
+        if (type == Player.Type.Normal)
         {
             player = PrefabManager.Instance.player.Spawn().GetComponent<Player>();
         }
