@@ -112,11 +112,9 @@ public class GameManager : MonoBehaviour
 		if (dir == string.Empty)
 			return;
 
-		bool havePlayerTryingMove = false;
-
 		// While any character is still sliding, the swipe is stored instead of applied, so at most
 		// one move is buffered.
-		havePlayerTryingMove = HavePlayersTryingMove(currentStage.players);
+		bool havePlayerTryingMove = HavePlayersTryingMove(currentStage.players);
 
 		if (!havePlayerTryingMove)
 		{
@@ -182,9 +180,9 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	void MoveToPortal(Player player, int indexVertical, int indexHorizontal, string dir)
 	{
-		Portal previousPortal = currentStage.portals[indexVertical, indexHorizontal].otherPortal;
+		Portal exitPortal = currentStage.portals[indexVertical, indexHorizontal].otherPortal;
 
-		if(!currentStage.stageFloorsInfo[previousPortal.indexVertical, previousPortal.indexHorizontal].havePlayer)
+		if(!currentStage.stageFloorsInfo[exitPortal.indexVertical, exitPortal.indexHorizontal].havePlayer)
 		portalMove = new PortalMove(currentStage.portals[indexVertical, indexHorizontal].otherPortal, dir);
 	}
 
@@ -985,8 +983,8 @@ public class GameManager : MonoBehaviour
 				player.movingDirection = dir;
 				firstMove = false;
 			}
-			string floorPos = currentStage.stageFloorsInfo[indexes[0], indexes[1]].value;
-			if (floorPos == "E" || floorPos == "PN" || floorPos == "PI" || floorPos == "FS")
+			string startCellValue = currentStage.stageFloorsInfo[indexes[0], indexes[1]].value;
+			if (startCellValue == "E" || startCellValue == "PN" || startCellValue == "PI" || startCellValue == "FS")
 			{
 				currentStage.steppedFloors[indexes[0], indexes[1]].Animate(1, dir);
 			}
@@ -1150,17 +1148,17 @@ public class GameManager : MonoBehaviour
 
 	bool HavePlayersTryingMove(List<Player> players)
 	{
-		bool writing = false;
+		bool anyTryingMove = false;
 
 		for (int i = 0; i < players.Count; i++)
 		{
 			if (players[i].tryingMove)
 			{
-				writing = true;
+				anyTryingMove = true;
 			}
 		}
 
-		return writing;
+		return anyTryingMove;
 	}
 
 

@@ -190,19 +190,19 @@ public partial class StageManager : MonoBehaviour
         }
         
         Vector2 startPosition = new Vector2();
-        int aux = 0;
+        int rowStartX;
         // Centres the grid on x. Even width 4: -137/2 - 137*1 = -68 - 137 = -205, which uses
         // integer division. Odd width 5: -137*2 = -274, so the middle column sits at 0.
         if (currentStage.width % 2 == 0)
         {
             startPosition.x = ((-spriteSizeWithSpace) / 2) - (spriteSizeWithSpace * ((currentStage.width / 2) - 1));
             // Saved so that each row starts again from the left edge.
-            aux = (int)startPosition.x;
+            rowStartX = (int)startPosition.x;
         }
         else
         {
             startPosition.x = -spriteSizeWithSpace * (currentStage.width / 2);
-            aux = (int)startPosition.x;
+            rowStartX = (int)startPosition.x;
         }
 
         // Rows start at the top and go downward. Even height 4 gives 68 + 137 = 205; odd height 3
@@ -218,22 +218,22 @@ public partial class StageManager : MonoBehaviour
             startPositionY = (int)startPosition.y;
         }
 
-        float scaleX = 0f;
+        float scale;
 
         // Wide or square grids fit to width, corrected for aspect against 16:9 (1.77777) and
         // shrunk by 0.9. Width 5 on a 16:9 screen gives 2.6/5 * 1 * 0.9 = 0.468. Tall grids fit to
         // height only: height 6 gives 0.5.
         if (currentStage.width >= currentStage.height)
         {
-            scaleX = 2.6f / currentStage.width;
-            scaleX *= 1.77777f / ScreenManager.Instance.screenAspect;
-            scaleX *= 0.9f;
+            scale = 2.6f / currentStage.width;
+            scale *= 1.77777f / ScreenManager.Instance.screenAspect;
+            scale *= 0.9f;
         }
         else
         {
-            scaleX = 3f / currentStage.height;
+            scale = 3f / currentStage.height;
         }
-        stageParent.localScale = new Vector3(scaleX, scaleX, scaleX);
+        stageParent.localScale = new Vector3(scale, scale, scale);
 
         startPosition.y = startPositionY;
         for (int i = 0; i < currentStage.height; i++)
@@ -343,7 +343,7 @@ public partial class StageManager : MonoBehaviour
                 startPosition.x = startPosition.x + spriteSizeWithSpace;
             }
 
-            startPosition.x = aux;
+            startPosition.x = rowStartX;
             startPosition.y = startPosition.y - spriteSizeWithSpace;
         }
 		
