@@ -364,7 +364,7 @@ public class SaveManager : MonoBehaviour
 		ES2.Save (true, "Skin0");
 		for (int i = 0; i < StageManager.Instance.playerSkins.Count; i++) 
 		{
-			StageManager.Instance.playerSkins[i].unlocked = ES2.Exists("Skin" + (i)) ? ES2.Load<bool>("Skin" + (i)) : false;
+			StageManager.Instance.playerSkins[i].unlocked = ES2.Exists("Skin" + i) ? ES2.Load<bool>("Skin" + i) : false;
 
 			if(StageManager.Instance.playerSkins[i].unlocked)
 			{
@@ -428,12 +428,12 @@ public class SaveManager : MonoBehaviour
 		string[] stages = stringTop10Stages.Split(new char[]{ ';' });
 		for (int i = 0; i < stages.Length; i++) 
 		{
-			string[] stgXY = stages[i].Split(new char[]{ '|' });
-			Stage theStage = FileReader.Instance.GetStageByString(stgXY[0]+"/"+stgXY[1]);
-			theStage.likes = int.Parse(stgXY[2]);
-			theStage.dislikes = int.Parse(stgXY[3]);
+			string[] stageFields = stages[i].Split(new char[]{ '|' });
+			Stage theStage = FileReader.Instance.GetStageByString(stageFields[0]+"/"+stageFields[1]);
+			theStage.likes = int.Parse(stageFields[2]);
+			theStage.dislikes = int.Parse(stageFields[3]);
 			theStage.SetShareCode();
-			theStage.isInvalid = !ServerManager.Instance.IsValidLevel(stgXY[1].Split (new char[]{'/'})[1]);
+			theStage.isInvalid = !ServerManager.Instance.IsValidLevel(stageFields[1].Split (new char[]{'/'})[1]);
 			top10Stages.Add(theStage);
 		}
 	}
@@ -444,12 +444,12 @@ public class SaveManager : MonoBehaviour
 		string[] stages = stringRandomStages.Split(new char[]{ ';' });
 		for (int i = 0; i < stages.Length; i++) 
 		{
-			string[] stgXY = stages[i].Split(new char[]{ '|' });
-			Stage theStage = FileReader.Instance.GetStageByString(stgXY[0]+"/"+stgXY[1]);
-			theStage.likes = int.Parse(stgXY[2]);
-			theStage.dislikes = int.Parse(stgXY[3]);
+			string[] stageFields = stages[i].Split(new char[]{ '|' });
+			Stage theStage = FileReader.Instance.GetStageByString(stageFields[0]+"/"+stageFields[1]);
+			theStage.likes = int.Parse(stageFields[2]);
+			theStage.dislikes = int.Parse(stageFields[3]);
 			theStage.SetShareCode();
-			if(ServerManager.Instance.IsValidLevel(stgXY[1].Split (new char[]{'/'})[1]))
+			if(ServerManager.Instance.IsValidLevel(stageFields[1].Split (new char[]{'/'})[1]))
 			{
 				randomStages.Add(theStage);
 			}
@@ -599,7 +599,7 @@ public class SaveManager : MonoBehaviour
 			}
 			if(GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated())
 			{
-				Social.ReportProgress(achievement, (double)progress, (bool success) => {});
+				Social.ReportProgress(achievement, progress, (bool success) => {});
 			}
 		}
 	}
@@ -675,11 +675,11 @@ public class SaveManager : MonoBehaviour
 			if(GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated())
 			{
 				float progress = Mathf.Clamp(qtyTotalStagesCompleted, 0, 5) / 5f * 100f;
-				Social.ReportProgress("YOUR_ACHIEVEMENT_ID_LEVELS_5", (double)progress, (bool success) => {});
+				Social.ReportProgress("YOUR_ACHIEVEMENT_ID_LEVELS_5", progress, (bool success) => {});
 				progress = Mathf.Clamp(qtyTotalStagesCompleted, 0, 60) / 60f * 100f;
-				Social.ReportProgress("YOUR_ACHIEVEMENT_ID_LEVELS_60", (double)progress, (bool success) => {});
+				Social.ReportProgress("YOUR_ACHIEVEMENT_ID_LEVELS_60", progress, (bool success) => {});
 				progress = Mathf.Clamp(qtyTotalStagesCompleted, 0, 150) / 150f * 100f;
-				Social.ReportProgress("YOUR_ACHIEVEMENT_ID_LEVELS_150", (double)progress, (bool success) => {});
+				Social.ReportProgress("YOUR_ACHIEVEMENT_ID_LEVELS_150", progress, (bool success) => {});
 			}
 		}
 	}
@@ -696,7 +696,7 @@ public class SaveManager : MonoBehaviour
 		{
 			if(GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated())
 			{
-				Social.ReportProgress("YOUR_ACHIEVEMENT_ID_SHOPAHOLIC", (double)progress, (bool success) => {});
+				Social.ReportProgress("YOUR_ACHIEVEMENT_ID_SHOPAHOLIC", progress, (bool success) => {});
 			}
 		}
 	}
@@ -729,7 +729,7 @@ public class SaveManager : MonoBehaviour
 					{
 						if(chaptersQtyStagesCompleted[i] > 0)
 						{
-							SaveManager.Instance.UpdateAchievementChapters(i + 1, (float)chaptersQtyStagesCompleted[i] / (float)qtyStageInChapters[i] * 100f);
+							SaveManager.Instance.UpdateAchievementChapters(i + 1, (float)chaptersQtyStagesCompleted[i] / qtyStageInChapters[i] * 100f);
 						}
 					}
 				}
