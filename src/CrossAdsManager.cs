@@ -126,9 +126,9 @@ public class CrossAdsManager : MonoBehaviour {
 		string localName = Application.persistentDataPath + "/" + justFilename;
 
 		if (File.Exists (localName)) {
-			WWW ccc = new WWW ("file://"+localName);
-			yield return ccc ;
-			ccc.LoadImageIntoTexture (textureAd);
+			WWW cachedImage = new WWW ("file://"+localName);
+			yield return cachedImage ;
+			cachedImage.LoadImageIntoTexture (textureAd);
 			isFetched = true;
 		} else {
 			WWW www = new WWW (Instance.urlImage);

@@ -184,7 +184,7 @@ public partial class Minigame1 : Minigame
 		// Counts up in steps of 2 spread over 0.2 s. For 50 that is 25 steps of 0.008 s. For an
 		// odd amount such as 15, 7 steps show +14.
 		int steps = scoreToAdd / 2;
-		float timePerStep = 0.2f / (float)steps;
+		float timePerStep = 0.2f / steps;
 
 		for (int i = 0; i < steps; i++) {
 			yield return new WaitForSeconds(timePerStep);

@@ -70,7 +70,7 @@ public partial class ScreenChapterSelect : MonoBehaviour, IScreen
 		{
 			buttonsChapter[i].UpdateCompletedStages();
 		}
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		topMenu.SetLocalPositionY(200f);
 		// Subscribed in Show and removed in Hide, so repeated opens never stack handlers.
 		centerOnChild.onCenter += OnCenterOnChild;
@@ -105,10 +105,7 @@ public partial class ScreenChapterSelect : MonoBehaviour, IScreen
 		{
 			currentButton.transform.parent = gridTransform;
 			NGUITools.MarkParentAsChanged(currentButton.gameObject);
-			DOTween.ToAlpha(() => currentButton.shadow.color, delegate(Color x)
-			{
-				currentButton.shadow.color = x;
-			}, 0.5f, 0.3f);
+			DOTween.ToAlpha(() => currentButton.shadow.color, x => currentButton.shadow.color = x, 0.5f, 0.3f);
 		}
 	}
 

@@ -65,7 +65,7 @@ public partial class ScreenDailyRewards : MonoBehaviour, IScreen
 		// Points at the last collected day. For currentDay 3, that is prize index 1, clamped to
 		// the range 0 to 5.
 		dayIndicator.SetLocalPositionX(transformPrizes[Mathf.Clamp(DailyRewardManager.Instance.currentDay - 2, 0, 5)].localPosition.x);
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		AnimateOpen();
 	}
 
@@ -81,7 +81,7 @@ public partial class ScreenDailyRewards : MonoBehaviour, IScreen
 	private void EndHide()
 	{
 		ScreenManager.Instance.Animating = false;
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public void ButtonCollect()

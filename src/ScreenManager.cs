@@ -155,7 +155,7 @@ public class ScreenManager : MonoBehaviour
         // instance without a scene search.
         instance = this;
         // Height over width, e.g. 1920x1080 gives about 1.78.
-        screenAspect = (float)Screen.height / (float)Screen.width;
+        screenAspect = (float)Screen.height / Screen.width;
     }
 
     void Start()

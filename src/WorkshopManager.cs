@@ -95,7 +95,7 @@ public class WorkshopManager : MonoBehaviour
         PrefabManager.Instance.RecyclePrefabs();
 
         Vector2 originalPosition = new Vector2();
-        int originalPositionX = 0;
+        int originalPositionX;
 
         //X
         if (floorsString.GetLength(1) % 2 == 0)
@@ -121,19 +121,19 @@ public class WorkshopManager : MonoBehaviour
             startPositionY = (int)originalPosition.y;
         }
 
-        float scale = 0;
+        float scale;
         // Wide or square boards are fitted by width and corrected for aspect ratio against 16:9;
         // tall boards are fitted by height only.
         if (floorsString.GetLength(1) >= floorsString.GetLength(0))
         {
             // With a width of 5 on a 16:9 screen: 2.6 / 5 * 1 * 0.9 = 0.468.
-            scale = 2.6f / ((float)floorsString.GetLength(1));
+            scale = 2.6f / floorsString.GetLength(1);
             scale *= 1.77777f / ScreenManager.Instance.screenAspect;
             scale *= 0.9f;
         }
         else
         {
-            scale = 3f / ((float)floorsString.GetLength(0));
+            scale = 3f / floorsString.GetLength(0);
         }
 
         stageParent.localScale = new Vector3(scale, scale, scale);
@@ -250,23 +250,23 @@ public class WorkshopManager : MonoBehaviour
     /// </summary>
     private void SetStage()
     {
-        string[] s = stringStage.Split('/');
-        string[] z = s[0].Split('x');
-        int x = Int32.Parse(z[0]);
-        int y = Int32.Parse(z[1]);
-        string[] aux = s[1].Split(',');
+        string[] parts = stringStage.Split('/');
+        string[] size = parts[0].Split('x');
+        int x = Int32.Parse(size[0]);
+        int y = Int32.Parse(size[1]);
+        string[] rows = parts[1].Split(',');
 
         StageFloorInfo[,] stageFloorInfo = new StageFloorInfo[y, x];
 
         for (int i = 0; i < y; i++)
         {
             //Line
-            string[] j = aux[i].Split(' ');
+            string[] cells = rows[i].Split(' ');
             for (int k = 0; k < x; k++)
             {
                 stageFloorInfo[i, k] = new StageFloorInfo();
                 //Column
-                stageFloorInfo[i, k].value = j[k];
+                stageFloorInfo[i, k].value = cells[k];
             }
         }
         // Id -1 marks a stage that has not been saved yet.
@@ -466,7 +466,6 @@ public class WorkshopManager : MonoBehaviour
         {
             int qtyColumn = floorsString.GetLength(1);
             int qtyLines = floorsString.GetLength(0);
-            string blocoVizinho = string.Empty;
             bool hasMagnet = false;
             
  
