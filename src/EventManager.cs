@@ -75,12 +75,11 @@ public class EventManager : MonoBehaviour
 		// When nothing is saved, DateTime.MinValue plus four days is always past, so the schedule
 		// counts as new.
 		DateTime lastTimeEventStart = ES2.Exists("DateLastEvent") ? Convert.ToDateTime(ES2.Load<string>("DateLastEvent")) : new DateTime();
-		bool hasEventChanged = (eventsOrder[0] == lastEventSaved) ? false : true;
+		bool hasEventChanged = eventsOrder[0] != lastEventSaved;
 		// Prizes are reset when the event id changes or when the saved start date is over four
 		// days old.
 		if (hasEventChanged || ServerManager.Instance.GetUpdatedServerTime() > lastTimeEventStart.AddDays(4))
 		{
-			int openedEvent = PlayerPrefs.GetInt("OpenedEvent", 0);
 			ScreenManager.Instance.screenMainMenu.SetEventNotification(true);
 			ES2.Save<int>(eventsOrder[0], "LastEvent");
 			ES2.Save<string>(timeEventStart.ToString(), "DateLastEvent");

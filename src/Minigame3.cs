@@ -250,14 +250,14 @@ public partial class Minigame3 : Minigame
 	private void SpawnEnemy()
 	{
 		// Int Range excludes 4, so a side from 0 to 3 is picked evenly.
-		int enemyCount = Random.Range(0, 4);
-		Vector2 direction = directions[enemyCount];
+		int side = Random.Range(0, 4);
+		Vector2 direction = directions[side];
 		Transform enemyTemp = enemy.Spawn(panelEnemies, -spawnDistance * direction);
 		enemyTemp.SetScale(1f);
 		enemyTemp.gameObject.SetActive(true);
 		Enemy enemyStruct = new Enemy(enemyTemp, direction);
 		enemies.Add(enemyStruct);
-		switch (enemyCount) {
+		switch (side) {
 			case 0:
 				leftEnemies.Add(enemyStruct);
 				break;

@@ -71,7 +71,7 @@ public partial class ScreenEvents : MonoBehaviour, IScreen
 		backgroundSpriteUnlockEvent.alpha = 0.0f;
 		contentUnlockEvent.SetLocalPositionY(600);
 
-		ObjectPoolExtensions.CreatePool(buttonUnavailableEvent.transform, 2);
+		buttonUnavailableEvent.CreatePool(2);
 		content.SetLocalPositionY(-770);
 		gameObject.SetActive(false);
 
@@ -135,7 +135,7 @@ public partial class ScreenEvents : MonoBehaviour, IScreen
 
 	public void SetButtons() {
 		buttonsEventOrdered = new List<Transform>();
-		ObjectPoolExtensions.RecycleAll(buttonUnavailableEvent.transform);
+		buttonUnavailableEvent.RecycleAll();
 
 		loaded = true;
 		System.TimeSpan span = new System.TimeSpan();
@@ -148,7 +148,7 @@ public partial class ScreenEvents : MonoBehaviour, IScreen
 				buttonsEvent[EventManager.Instance.eventsOrder[i] - 1].name = i + "Button Event " + EventManager.Instance.eventsOrder[i];
 				buttonsEventOrdered.Add(buttonsEvent[EventManager.Instance.eventsOrder[i] - 1]);
 			} else {
-				Transform button = ObjectPoolExtensions.Spawn(buttonUnavailableEvent.transform);
+				Transform button = buttonUnavailableEvent.Spawn();
 				button.gameObject.SetActive(false);
 				// Id 0 marks a placeholder button; code reading character 14 treats '0' as "no
 				// event", so the highscore is faded out instead of looked up.
@@ -224,18 +224,18 @@ public partial class ScreenEvents : MonoBehaviour, IScreen
 	}
 
 	void UpdatePrizes(int minigameID) {
-		Minigame currentMinigame = EventManager.Instance.minigames[minigameID - 1];
+		Minigame minigame = EventManager.Instance.minigames[minigameID - 1];
 
 		for (int i = 0; i < 4; i++) {
 			// There are four prize slots but only three prize states; slots 2 and 3 are the same
 			// third prize, of which only one is shown.
-			prizesCompleted[i].SetActive(currentMinigame.prizesReceived[Mathf.Clamp(i, 0, 2)]);
+			prizesCompleted[i].SetActive(minigame.prizesReceived[Mathf.Clamp(i, 0, 2)]);
 		}
 
 		// Once the third prize is taken the slot visibility is left as it was; before that, the
 		// coin slot replaces the skin slot when the skin is already owned.
-		if (!currentMinigame.prizesReceived[2]) {
-			if (currentMinigame.skinAlreadyUnlocked) {
+		if (!minigame.prizesReceived[2]) {
+			if (minigame.skinAlreadyUnlocked) {
 				prizesContent[2].parent.gameObject.SetActive(false);
 				prizesContent[3].parent.gameObject.SetActive(true);
 			} else {
@@ -246,7 +246,7 @@ public partial class ScreenEvents : MonoBehaviour, IScreen
 
 		for (int i = 0; i < 4; i++) {
 			// Slots 2 and 3 share the third score for the same reason.
-			labelsPrizeScores[i].text = currentMinigame.prizeScores[Mathf.Clamp(i, 0, 2)].ToString();
+			labelsPrizeScores[i].text = minigame.prizeScores[Mathf.Clamp(i, 0, 2)].ToString();
 		}
 	}
 
