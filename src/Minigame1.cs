@@ -58,9 +58,9 @@ public partial class Minigame1 : Minigame
 
 	private int[] scores = new int[]{10, 50, 100, 50, 10};
 
-	private int[] coinsValues = new int[5]{1, 2, 3, 2, 1};
+	private int[] coinsValues = new int[]{1, 2, 3, 2, 1};
 
-	private int[] lanePostions = new int[4]{0, -20, -40, -60};
+	private int[] lanePostions = new int[]{0, -20, -40, -60};
 
 	private int totalAttemps = 5;
 

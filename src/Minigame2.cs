@@ -127,7 +127,7 @@ public partial class Minigame2 : Minigame
 		spriteShadow.alpha = 1f;
 		spriteShadow.cachedTransform.SetScale(0.4f);
 		// Returns the player to its start spot on the trampoline with full scale.
-		player.localPosition = new Vector2(0, -50);
+		player.localPosition = new Vector2(0, groundY);
 		trampoline.localScale = new Vector3(0.97f, 0.93f, 1f);
 
 		playerSkin.ChangeFacialExpression(PlayerSkin.FaceExpression.Normal, -1f);
