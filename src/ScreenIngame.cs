@@ -470,10 +470,10 @@ public partial class ScreenIngame : MonoBehaviour, IScreen
 			// of solutions0. The price text is applied only when the store returns one; otherwise
 			// the label keeps its current text.
 			var item = Unibiller.GetPurchasableItemById("com.fennotix.mrsquare.solutions" + i);
-			var currencyCode = item.localizedPriceString;
+			var price = item.localizedPriceString;
 			
-			if(!string.IsNullOrEmpty(currencyCode))
-				labelsPrices[i].text = currencyCode;
+			if(!string.IsNullOrEmpty(price))
+				labelsPrices[i].text = price;
 		}
 	}
 

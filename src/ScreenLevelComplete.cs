@@ -55,10 +55,9 @@ public partial class ScreenLevelComplete : MonoBehaviour, IScreen
 
 	void PlayVictorySound()
 	{
-		String type = "victory";
 		// A small random pitch shift of plus or minus 5% makes repeated victory sounds differ.
 		float pitch = UnityEngine.Random.Range(0.95f, 1.05f);
-		SoundManager.PlaySFX(type, false, 0, float.MaxValue, pitch);
+		SoundManager.PlaySFX("victory", false, 0, float.MaxValue, pitch);
 	}
 	
 	private void Enable()

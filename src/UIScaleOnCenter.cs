@@ -74,9 +74,9 @@ public class UIScaleOnCenter : MonoBehaviour
         startingScale = new Vector3 ( 1.25f, 1.25f, 1.25f );
         for ( int i = 0; i < itemCount; i++ )
         {
-            Transform cachedTransform = myTransform.GetChild ( i );
-            items [ i ] = cachedTransform;
-            itemsGO [ i ] = cachedTransform.gameObject;
+            Transform child = myTransform.GetChild ( i );
+            items [ i ] = child;
+            itemsGO [ i ] = child.gameObject;
         }
     }
 
@@ -93,21 +93,21 @@ public class UIScaleOnCenter : MonoBehaviour
 
         for ( int i = 0; i < items.Length; i++ )
         {
-            float cachedItemPosition;
+            float distanceFromCenter;
 
             // Distance from centre along the grid's own axis.
             if ( scrollViewIsHorizontal )
             {
-                cachedItemPosition = Mathf.Abs ( dragLocalPosition.x + items [ i ].localPosition.x );
+                distanceFromCenter = Mathf.Abs ( dragLocalPosition.x + items [ i ].localPosition.x );
             }
             else
             {
-                cachedItemPosition = Mathf.Abs ( dragLocalPosition.y + items [ i ].localPosition.y );
+                distanceFromCenter = Mathf.Abs ( dragLocalPosition.y + items [ i ].localPosition.y );
             }
 
             // 1 at the centre, 0 at maxOffset, negative further out; e.g. with cellWidth 200 and 2
             // children, an item 100 away gives 0.75.
-            float percentageOffset = 1 - ( ( cachedItemPosition ) / maxOffset );
+            float percentageOffset = 1 - ( distanceFromCenter / maxOffset );
 
             if ( percentageOffset > modifierVal )
             {
