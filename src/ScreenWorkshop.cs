@@ -76,7 +76,7 @@ public partial class ScreenWorkshop : MonoBehaviour, IScreen // Screen where (my
 
     public bool started;
     public bool canPauseSaveOrRestart;
-    private string selectedButton = "PN";
+    private string selectedFloor = "PN";
     private ButtonStageTop10[] buttonsTop10 = new ButtonStageTop10[10];
 
     public Transform magnetAreaPrefab;
@@ -309,8 +309,7 @@ public partial class ScreenWorkshop : MonoBehaviour, IScreen // Screen where (my
     public void InputStageCode()
     {
         bool isPromoCode = false;
-        string id = string.Empty;
-        string id4bytes = string.Empty;
+        string id;
         if (inputStageCode.value.Length > 0 && inputStageCode.value[0] == '#')
         {
             // Upper-cased so that lower-case input decodes to the same number.
@@ -329,16 +328,16 @@ public partial class ScreenWorkshop : MonoBehaviour, IScreen // Screen where (my
 
         // The typed Base36 code is turned into its decimal number as a string, which is what the
         // server calls receive.
-        id4bytes = Base36.Decode(id).ToString();
-        print("CODE: " + id4bytes);
+        string decodedId = Base36.Decode(id).ToString();
+        print("CODE: " + decodedId);
 
         if (isPromoCode)
         {
-            InternetChecker.Instance.CheckInternetAndExecuteOnServer("GetPromocode", new string[] { id4bytes }, true);
+            InternetChecker.Instance.CheckInternetAndExecuteOnServer("GetPromocode", new string[] { decodedId }, true);
         }
         else if (id.Length >= 5)
         {
-            InternetChecker.Instance.CheckInternetAndExecuteOnServer("GetStageByID", new string[] { id4bytes }, true);
+            InternetChecker.Instance.CheckInternetAndExecuteOnServer("GetStageByID", new string[] { decodedId }, true);
         }
         else
         {
@@ -357,12 +356,12 @@ public partial class ScreenWorkshop : MonoBehaviour, IScreen // Screen where (my
     public void ButtonSelectFloor()
     {
         Transform button = UIButton.current.transform;
-        selectedButton = button.GetComponent<ButtonSelectFloor>().floorString;
+        selectedFloor = button.GetComponent<ButtonSelectFloor>().floorString;
         cursorSelectedButton.localPosition = new Vector2(button.localPosition.x - 180f, button.localPosition.y);
 
         // Only magnets ("M") and the two player floors ("PN", "PI") have placement limits, so only
         // they show blocked-area overlays. Any other floor clears the overlays.
-        if (selectedButton == "M" || selectedButton == "PN" || selectedButton == "PI")
+        if (selectedFloor == "M" || selectedFloor == "PN" || selectedFloor == "PI")
         {
             SetBlockedAreas();
             blockedAreas.gameObject.SetActive(true);
@@ -399,7 +398,7 @@ public partial class ScreenWorkshop : MonoBehaviour, IScreen // Screen where (my
 
         // A magnet may not go on or near another magnet or a player, so both sets of areas are
         // marked. A player only has to stay off magnet areas.
-        if (selectedButton == "M")
+        if (selectedFloor == "M")
         {
             // Set all magnet areas
             for (int i = 0; i < magnetFloors.Count; i++)
@@ -413,7 +412,7 @@ public partial class ScreenWorkshop : MonoBehaviour, IScreen // Screen where (my
                 AddPlayerArea(playersFloors[i].originalPosition);
             }
         }
-        else if (selectedButton == "PN" || selectedButton == "PI")
+        else if (selectedFloor == "PN" || selectedFloor == "PI")
         {
             // Prevent all players on the magnet areas
             for (int i = 0; i < magnetFloors.Count; i++)
@@ -447,7 +446,7 @@ public partial class ScreenWorkshop : MonoBehaviour, IScreen // Screen where (my
 
     public void ResetMagnetAreas()
     {
-        if (selectedButton == "M" || selectedButton == "PN" || selectedButton == "PI")
+        if (selectedFloor == "M" || selectedFloor == "PN" || selectedFloor == "PI")
         {
             SetBlockedAreas();
             blockedAreas.gameObject.SetActive(true);
@@ -472,14 +471,14 @@ public partial class ScreenWorkshop : MonoBehaviour, IScreen // Screen where (my
     {
         ButtonFloorWorkshop button = UIButton.current.GetComponent<ButtonFloorWorkshop>();
 
-        if (button.floorString != selectedButton)
+        if (button.floorString != selectedFloor)
         {
-            if (WorkshopManager.Instance.CanPutFloor(selectedButton, button))
+            if (WorkshopManager.Instance.CanPutFloor(selectedFloor, button))
             {
                 // The old floor has to be captured before SetFloor overwrites it, so its counters
                 // and lists can be undone.
                 string lastFloorString = button.floorString;
-                button.SetFloor(selectedButton);
+                button.SetFloor(selectedFloor);
 
                 if (lastFloorString == "P")
                 {
@@ -785,7 +784,7 @@ public partial class ScreenWorkshop : MonoBehaviour, IScreen // Screen where (my
         labelWidthSize.text = currentWidth.ToString();
         labelHeightSize.text = currentHeight.ToString();
 
-        selectedButton = "PN";
+        selectedFloor = "PN";
         cursorSelectedButton.localPosition = new Vector2(buttonPlayer.localPosition.x - 180f, buttonPlayer.localPosition.y);
     }
 
