@@ -183,7 +183,7 @@ public class GameManager : MonoBehaviour
 		Portal exitPortal = currentStage.portals[indexVertical, indexHorizontal].otherPortal;
 
 		if(!currentStage.stageFloorsInfo[exitPortal.indexVertical, exitPortal.indexHorizontal].havePlayer)
-		portalMove = new PortalMove(currentStage.portals[indexVertical, indexHorizontal].otherPortal, dir);
+		portalMove = new PortalMove(exitPortal, dir);
 	}
 
 	void MoveDirectionalArrow(string currentIndex)

@@ -311,8 +311,8 @@ public class ScreenshotContent : MonoBehaviour
     }
 
     /// <summary>
-    /// The normal type spawns the normal player, any other value spawns the inverted player, which also gets
-    /// a question mark for the picture.
+    /// The normal type spawns the normal player, any other value spawns the inverted player, which
+    /// also gets a question mark for the picture.
     /// </summary>
     void SetPlayer ( int type, Vector2 pos )
     {
